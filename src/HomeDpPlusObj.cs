@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Carries no logic; serves as a component marker only.
+/// </summary>
+public class HomeDpPlusObj : MonoBehaviour
+{
+}
