@@ -18,6 +18,28 @@ public class SoundDriver : SingletonMonoBehaviour<SoundDriver>
 	
 	public File<IdxRes_SoundData> idxRes;
 	
+	/// <summary>
+	/// ホーム画面の音（IdxRes_SoundMenuの行）
+	/// </summary>
+	public enum SE_TYPE
+	{
+		VOICE_BV_TUC_01		= (int)IdxRes_SoundMenu.eID.voTouch_Normal00,
+		VOICE_BV_TUC_02		= (int)IdxRes_SoundMenu.eID.voTouch_Normal01,
+		VOICE_BV_DSR_01		= (int)IdxRes_SoundMenu.eID.voTouchS_Happy00,
+		VOICE_BV_DSR_02		= (int)IdxRes_SoundMenu.eID.voTouchS_Happy01,
+		VOICE_BV_DPCLT_01	= (int)IdxRes_SoundMenu.eID.voTouch_Critical,
+		VOICE_BV_AT_01		= (int)IdxRes_SoundMenu.eID.voTouch_Bad00,
+		VOICE_BV_AT_02		= (int)IdxRes_SoundMenu.eID.voTouch_Bad01,
+		VOICE_BV_ANG_01		= (int)IdxRes_SoundMenu.eID.voTouch_Angry,
+		SE_BV_HEART_01		= (int)IdxRes_SoundMenu.eID.seTouchIOS,
+		SE_BV_SLAP			= (int)IdxRes_SoundMenu.eID.seTouchSlap,
+		VOICE_BV_DPPLUS		= (int)IdxRes_SoundMenu.eID.voTouchCollect,
+		VOICE_FTC_FEVER		= (int)IdxRes_SoundMenu.eID.voTutorialClose,
+		SE_FEVER_IN			= (int)IdxRes_SoundMenu.eID.seFeverStart,
+		SE_FEVER_OUT		= (int)IdxRes_SoundMenu.eID.seFeverFinish,
+		VOICE_BV_FVR_01		= (int)IdxRes_SoundMenu.eID.voFeverStart,
+	}
+	
 	protected override void Awake()
 	{
 		if (!CheckInstance()){
@@ -90,6 +112,11 @@ public class SoundDriver : SingletonMonoBehaviour<SoundDriver>
 			return false;
 		}
 		return SoundDriver.Instance.PlaySeSub(SoundDriver.Instance.GetIdSub(id), SoundDriver.Instance.GetVolumeSub(id), isOneShot);
+	}
+	
+	public static bool PlaySe(SoundMgr.eSE id)
+	{
+		return PlaySe((int)id);
 	}
 	
 	public static bool PlayVoice(string id)

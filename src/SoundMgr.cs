@@ -30,6 +30,14 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
 		Bgm,
 	};
 	
+	/// <summary>
+	/// 共通の効果音（どのサウンドテーブルでも同じ行）
+	/// </summary>
+	public enum eSE : int
+	{
+		Button = (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk,
+	};
+	
 	private bool isInitialized = false;
 
 	public float volumeVoice { get; private set; }

@@ -207,6 +207,7 @@ namespace IdxResCS
         /// </summary>
         public enum eID
         {
+            NONE = -1,
             ButtonOk,
             ButtonCancel,
             ButtonSelect,

@@ -140,6 +140,8 @@ namespace UnityEngine
 						return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(basePath + ext) };
 				}
 			}
+			// Art and sound are not shipped: a blank placeholder stands for each.
+			if (type == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) };
 			return null;
 		}
 	}
