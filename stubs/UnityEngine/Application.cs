@@ -43,6 +43,19 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { EngineHost.LoadLevel(name); }
 		public static void LoadLevel(int index) { EngineHost.LoadLevel(levelNames[index]); }
 
+		/// <summary>Adds a scene's objects to this one; scenes are not built, so it only records the name. Done the next frame.</summary>
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return EngineHost.LoadAdditive(name); }
+
+		/// <summary>Every scene loaded additively, in order.</summary>
+		public static List<string> additiveLevels = new List<string>();
+
+		/// <summary>Writes a blank placeholder PNG where the game looks for it (in the device folder).</summary>
+		public static void CaptureScreenshot(string filename)
+		{
+			byte[] png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==");
+			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), png);
+		}
+
 		public static void OpenURL(string url)
 		{
 			openedURLs.Add(url);
@@ -134,6 +147,10 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			string basePath = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+			if (type.IsAssignableFrom(typeof(GameObject))) {
+				GameObject prefab = Prefabs.Load(path);
+				if (prefab != null) return prefab;
+			}
 			if (type.IsAssignableFrom(typeof(TextAsset))) {
 				foreach (string ext in textExtensions) {
 					if (File.Exists(basePath + ext))
@@ -141,7 +158,13 @@ namespace UnityEngine
 				}
 			}
 			// Art and sound are not shipped: a blank placeholder stands for each.
-			if (type == typeof(AudioClip)) return new AudioClip { name = Path.GetFileName(path) };
+			string name = Path.GetFileName(path);
+			if (type == typeof(AudioClip)) return new AudioClip { name = name };
+			if (type == typeof(Sprite)) return new Sprite { name = name };
+			if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(1, 1) { name = name };
+			if (type == typeof(Material)) return new Material((Shader)null) { name = name };
+			if (type == typeof(Shader)) return Shader.Find(name);
+			if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true).AddComponent(type);
 			return null;
 		}
 	}

@@ -10,6 +10,8 @@ namespace UnityEngine
 		public float length { get; internal set; } = 1f;
 	}
 
+	public class AudioListener : Behaviour { }
+
 	public class AudioSource : Behaviour
 	{
 		/// <summary>A sound that was started: its clip's name, the volume it plays at, and whether it was a one-shot.</summary>

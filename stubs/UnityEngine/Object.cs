@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Object
+	public partial class Object
 	{
 		internal bool destroyed;
 		static int nextId;
@@ -66,6 +66,8 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
+		/// <summary>A prefab's object: kept out of the scene, it gets no callbacks.</summary>
+		internal readonly bool isPrefab;
 		bool activeSelfValue = true;
 
 		public Transform transform { get; private set; }
@@ -73,17 +75,24 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
-		public GameObject(string name, params Type[] types)
+		public GameObject(string name, params Type[] types) : this(name, false)
+		{
+			foreach (Type t in types) AddComponent(t);
+		}
+		internal GameObject(string name, bool isPrefab)
 		{
 			this.name = name;
+			this.isPrefab = isPrefab;
 			transform = new Transform();
 			transform.gameObject = this;
 			components.Add(transform);
-			EngineHost.objects.Add(this);
-			foreach (Type t in types) AddComponent(t);
+			if (!isPrefab) EngineHost.objects.Add(this);
 		}
 
 		public GameObject gameObject { get { return this; } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
 		public bool activeSelf { get { return activeSelfValue; } }
 		public bool activeInHierarchy
 		{
@@ -104,7 +113,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
-			EngineHost.Added(c);
+			if (!isPrefab) EngineHost.Added(c);
 			return c;
 		}
 
@@ -161,6 +170,9 @@ namespace UnityEngine
 		public Transform transform { get { return gameObject.transform; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }

@@ -1,0 +1,190 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// 共通ポップアップウィンドウ
+/// 種類ごとのプレハブ（PopupWindow_種類名）を読み込み、なければ共通のPopupWindowを使う
+/// </summary>
+public class PopupWindow : MonoBehaviour
+{
+	//-----------------------------------------------------
+	// enum
+	//-----------------------------------------------------
+	public enum eType
+	{
+		Simple = 0,
+		FirstConfirm,
+		Webview,
+		LargeText,
+		Tutorial,
+		GotLuck,
+		AgeVerification,
+		BuyStaminaSupply,
+		StaminaSpeedLvUp,
+		GotoShop,
+		Tweet,
+		TapToStart,
+		NewCostume,
+		Timeup,
+		Pause,
+		Continue,
+		Continue2,
+		GotoCostumeGet,
+		ResetCostumeGet,
+		PresentCode,
+		MobileChange,
+	}
+	
+	//-----------------------------------------------------
+	// member variable
+	//-----------------------------------------------------
+	public eType type;
+	
+	[SerializeField] private UILabel labelTitle;
+	[SerializeField] private UILabel labelMessage;
+	
+	// Yes, No, 閉じる ボタン
+	[SerializeField] private UIButton buttonYes;
+	[SerializeField] private UIButton buttonNo;
+	[SerializeField] private UIButton buttonClose;
+	
+	/// <summary>
+	/// ボタンに触れた時のディレクトを通知
+	/// </summary>
+	public delegate void OnClickYesNoDialog( bool isYes );
+	public OnClickYesNoDialog onClickYesNoDialog;
+	
+	/// <summary>
+	/// 閉じ終わった時のコールバック
+	/// </summary>
+	public Action onFinishedClose;
+	
+	/// <summary>
+	/// 開いているポップアップ（閉じたらnull）
+	/// </summary>
+	public static PopupWindow instance = null;
+	
+	private bool isClosing = false;
+	
+	/// <summary>
+	/// インスタンス化
+	/// </summary>
+	public static PopupWindow Instantiate( eType type, UIPanel parentPanel = null ) {
+		if ( parentPanel == null ) {
+			var uiRoot = GameObject.FindObjectOfType<UIRoot>();
+			parentPanel = uiRoot.GetComponent<UIPanel>();
+		}
+		GameObject prefab = Resources.Load<GameObject>( "PopupWindow_" + type );
+		if ( prefab == null ) {
+			prefab = Resources.Load<GameObject>( "PopupWindow" );
+		}
+		GameObject go = NGUITools.AddChild( parentPanel.gameObject, prefab );
+		// メニューより手前に表示して入力を受ける
+		go.transform.localPosition = new Vector3( 0, 0, -500 );
+		go.layer = LayerMask.NameToLayer( "PopupWindow" );
+		go.SetActive( true );
+		
+		instance = go.GetComponent<PopupWindow>();
+		instance.type = type;
+		
+		return instance;
+	}
+	
+	/// <summary>
+	/// スクリーンショットの保存先（Application.CaptureScreenshot("screenshot.png")の書き込み先）
+	/// </summary>
+	public static string GetScreenshotPath() {
+		return Application.persistentDataPath + "/screenshot.png";
+	}
+	
+	//-----------------------------------------------------
+	// 初期化
+	//-----------------------------------------------------
+	/// <summary>
+	/// 利用規約の同意（同意で閉じる）
+	/// </summary>
+	public void InitializeFirstConfirm() {
+		var file = new IdxResCS.File<IdxResCS.IdxRes_Text>( "IdxRes/IdxRes_Text" );
+		labelMessage.text = file[(int)IdxResCS.IdxRes_Text.eID.PolicyData00][0].text;
+		SetButtons( true, false, false );
+	}
+	
+	/// <summary>
+	/// お知らせ
+	/// </summary>
+	public void InitializeNews() {
+		Application.OpenURL( GameDefine.ANNOUNCE_URL );
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// チュートリアル（同じオブジェクトのTutorialWindowに任せる）
+	/// </summary>
+	public void InitializeTutorial( TutorialMgr.eFlags flag ) {
+		GetComponent<TutorialWindow>().Initialize( flag );
+	}
+	
+	/// <summary>
+	/// ラック獲得
+	/// </summary>
+	public void InitializeGotLuck( int luckNum ) {
+		labelMessage.text = "ラックを" + luckNum + "個獲得しました";
+		SetButtons( false, false, true );
+	}
+	
+	private void SetButtons( bool isYes, bool isNo, bool isClose ) {
+		buttonYes.gameObject.SetActive( isYes );
+		buttonNo.gameObject.SetActive( isNo );
+		buttonClose.gameObject.SetActive( isClose );
+	}
+	
+	//-----------------------------------------------------
+	// ボタン
+	//-----------------------------------------------------
+	public void OnClickButtonYes() {
+		if ( onClickYesNoDialog != null ) {
+			onClickYesNoDialog( true );
+		}
+		Close();
+	}
+	
+	public void OnClickButtonNo() {
+		if ( onClickYesNoDialog != null ) {
+			onClickYesNoDialog( false );
+		}
+		Close();
+	}
+	
+	public void OnClickButtonClose() {
+		Close();
+	}
+	
+	/// <summary>
+	/// ウィンドウ閉じる（閉じるアニメーションの後に破棄）
+	/// </summary>
+	public void Close() {
+		if ( isClosing ) {
+			return;
+		}
+		isClosing = true;
+		UITweener tweener = GetComponentInChildren<UITweener>();
+		if ( tweener ) {
+			tweener.PlayReverse();
+			EventDelegate.Set( tweener.onFinished, OnFinishedClose );
+		}
+		else {
+			OnFinishedClose();
+		}
+	}
+	
+	public void OnFinishedClose() {
+		Destroy( gameObject );
+		// 閉じ終わったコールバックで次のポップアップを開けるように先にクリア
+		if ( instance == this ) {
+			instance = null;
+		}
+		if ( onFinishedClose != null ) {
+			onFinishedClose();
+		}
+	}
+}
