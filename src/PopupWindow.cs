@@ -48,6 +48,10 @@ public class PopupWindow : MonoBehaviour
 	[SerializeField] private UIButton buttonNo;
 	[SerializeField] private UIButton buttonClose;
 	
+	// 投稿で回復するボタン（ドキドキ補給のみ）
+	[SerializeField] private UIButton buttonShare;
+	private Action onShare;
+	
 	/// <summary>
 	/// ボタンに触れた時のディレクトを通知
 	/// </summary>
@@ -130,6 +134,69 @@ public class PopupWindow : MonoBehaviour
 	public void InitializeGotLuck( int luckNum ) {
 		labelMessage.text = "ラックを" + luckNum + "個獲得しました";
 		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// ドキドキ回復スピードアップ
+	/// </summary>
+	public void InitializeStaminaSpeedLvUp() {
+		labelMessage.text = "ドキドキの回復スピードがLv" + (SingletonMonoBehaviour<StaminaMgr>.Instance.staminaSpeedLv + 1) + "にアップしました";
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// ドキドキ補給（Yesでラックで回復、1日1回は投稿で回復）
+	/// </summary>
+	public void InitializeStaminaSupply( OnClickYesNoDialog onYesNo, Action onShare ) {
+		StaminaMgr staminaMgr = SingletonMonoBehaviour<StaminaMgr>.Instance;
+		labelMessage.text = "ラック" + staminaMgr.idxResStaminaMax[staminaMgr.staminaMaxLv].supplyCost + "個でドキドキを全回復しますか？";
+		onClickYesNoDialog = onYesNo;
+		this.onShare = onShare;
+		SetButtons( true, true, false );
+		buttonShare.gameObject.SetActive( staminaMgr.isSupplyByTwitter );
+	}
+	
+	/// <summary>
+	/// ショップへ誘導（Yes/Noをcallbackへ）
+	/// </summary>
+	public void InitializeGotoShop( OnClickYesNoDialog callback ) {
+		labelMessage.text = "ラックが足りません。ショップへ行きますか？";
+		onClickYesNoDialog = callback;
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
+	/// スクリーンショット付きで投稿して閉じる
+	/// </summary>
+	public void InitializeTweet( string text ) {
+		labelMessage.text = text;
+		SendTwitter.instance.SendTwitterMessage( text, GetScreenshotPath() );
+		Close();
+	}
+	
+	/// <summary>
+	/// 投稿で回復（ログインしていなければログイン後に投稿）
+	/// </summary>
+	public void OnClickButtonShare() {
+		if ( SendTwitter.instance.login() ) {
+			PostShare();
+		}
+		else {
+			TwitterManager.loginSucceededEvent += OnTwitterLogin;
+		}
+	}
+	
+	private void OnTwitterLogin( string username ) {
+		TwitterManager.loginSucceededEvent -= OnTwitterLogin;
+		PostShare();
+	}
+	
+	private void PostShare() {
+		SendTwitter.instance.SendTwitterMessage( "ドキドキを補給しました！", GetScreenshotPath() );
+		if ( onShare != null ) {
+			onShare();
+		}
+		Close();
 	}
 	
 	private void SetButtons( bool isYes, bool isNo, bool isClose ) {
