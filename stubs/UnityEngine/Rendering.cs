@@ -142,6 +142,7 @@ namespace UnityEngine
 			currentState = stateName;
 			stateStart = Time.time - normalizedTime * StateLength;
 		}
+		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void Rebind() { currentState = null; }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
