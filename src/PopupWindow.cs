@@ -117,6 +117,91 @@ public class PopupWindow : MonoBehaviour
 		SetButtons( false, false, true );
 	}
 	
+	// タイトル画像（PopupWindow_Simple）
+	[SerializeField] private UISprite sprTitle;
+	// コード入力欄（PopupWindow_PresentCode）
+	[SerializeField] private UIInput uiInput;
+	
+	/// <summary>
+	/// タイトル画像とメッセージ（閉じるボタン）
+	/// </summary>
+	public void InitializeSimple( string titleSprite, string message ) {
+		sprTitle.spriteName = titleSprite;
+		labelMessage.text = message;
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// タイトル画像とメッセージ（OKボタン）
+	/// </summary>
+	public void InitializeTitleAndMessage( string titleSprite, string message ) {
+		sprTitle.spriteName = titleSprite;
+		labelMessage.text = message;
+		SetButtons( true, false, false );
+	}
+	
+	/// <summary>
+	/// 年齢確認（はいで確認済みを保存してから callback(true)、いいえで callback(false)）
+	/// </summary>
+	public void InitializeAgeVerification( OnClickYesNoDialog callback ) {
+		labelMessage.text = "ラックの購入には年齢の確認が必要です。\n\n20歳以上の方、または保護者の同意を\n得た方は「はい」を押してください。";
+		SetButtons( true, true, false );
+		onClickYesNoDialog = ( isYes ) => {
+			if ( isYes ) {
+				SingletonMonoBehaviour<StatusMgr>.Instance.isConfirmedAge = true;
+				SaveMgr.Save();
+			}
+			callback( isYes );
+		};
+	}
+	
+	/// <summary>
+	/// 長い文章（IdxRes_Textの行）
+	/// </summary>
+	public void InitializeLargeText( IdxResCS.IdxRes_Text.eID id ) {
+		var file = new IdxResCS.File<IdxResCS.IdxRes_Text>( "IdxRes/IdxRes_Text" );
+		labelMessage.text = file[(int)id][0].text;
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// 機種変更（同じオブジェクトのOtherMobileChangeWindowに任せる）
+	/// </summary>
+	public void InitializeMobileChange() {
+		GetComponent<OtherMobileChangeWindow>().Initialize();
+	}
+	
+	/// <summary>
+	/// プレゼントコード入力（OKでOnClickButtonPresentCode）
+	/// </summary>
+	public void InitializePresentCode() {
+		labelMessage.text = "プレゼントコードを入力してください。";
+		SetButtons( true, false, true );
+	}
+	
+	/// <summary>
+	/// 入力されたコードが使えればラックを受け取り、Kiiにも送る
+	/// </summary>
+	public void OnClickButtonPresentCode() {
+		var presentCodeMgr = SingletonMonoBehaviour<PresentCodeMgr>.Instance;
+		string code = uiInput.value;
+		if ( string.IsNullOrEmpty( code ) ) {
+			labelMessage.text = "コードが入力されていません。";
+		}
+		else if ( !presentCodeMgr.IsValid( code ) ) {
+			labelMessage.text = "コードが正しくありません。";
+		}
+		else if ( presentCodeMgr.IsUsed( presentCodeMgr.GetCodeIdx( code ) ) ) {
+			labelMessage.text = "このコードは使用済みです。";
+		}
+		else {
+			int luckNum = presentCodeMgr.Use( presentCodeMgr.GetCodeIdx( code ) );
+			KiiDataMgr.setPresentCode( code );
+			labelMessage.text = "ラックを" + luckNum + "個獲得しました";
+			SetButtons( false, false, true );
+		}
+	}
+	
 	/// <summary>
 	/// チュートリアル（同じオブジェクトのTutorialWindowに任せる）
 	/// </summary>

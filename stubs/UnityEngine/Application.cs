@@ -1,6 +1,7 @@
 // Stand-in for the engine's Application, Debug, Time, PlayerPrefs, Resources and TextAsset.
 // Settings (environment variables): GAME_DEVICE_DIR is the device folder (persistentDataPath,
-// PlayerPrefs), default ./device under the working directory.
+// PlayerPrefs), default ./device under the working directory; GAME_NETWORK=off makes
+// internetReachability NotReachable.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +24,10 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability
+		{
+			get { return Environment.GetEnvironmentVariable("GAME_NETWORK") == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
+		}
 		public static string loadedLevelName { get; internal set; } = string.Empty;
 		public static int loadedLevel { get; internal set; }
 
