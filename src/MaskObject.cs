@@ -37,16 +37,14 @@ public class MaskObject : MonoBehaviour {
             // 左配置
             Transform trLeft = transform.FindChild("Left");
             trLeft.renderer.material.color = col;
-            // The bars are moved and scaled through the parents, so each child must sit under its
-            // own parent.
-            trLeft.parent.position = trLeft.parent.position + new Vector3(-(viewWitdh + blackarea) / 2f, 0, 0);
-            trLeft.parent.localScale = new Vector3(blackarea, height, 1);
+            trLeft.position = trLeft.parent.position + new Vector3(-(viewWitdh + blackarea) / 2f, 0, 0);
+            trLeft.localScale = new Vector3(blackarea, height, 1);
 
             // 右配置
             Transform trRight = transform.FindChild("Right");
             trRight.renderer.material.color = col;
-            trRight.parent.position = trRight.parent.position + new Vector3((viewWitdh + blackarea) / 2f, 0, 0);
-            trRight.parent.localScale = new Vector3(blackarea, height, 1);
+            trRight.position = trRight.parent.position + new Vector3((viewWitdh + blackarea) / 2f, 0, 0);
+            trRight.localScale = new Vector3(blackarea, height, 1);
 
             // The layout runs only once, after a main camera exists, and is not updated if the
             // screen changes.

@@ -48,10 +48,12 @@ namespace UnityEngine
 		}
 		/// <summary>The fingers on the screen now; none lifts them all.</summary>
 		public static void SetTouches(params Touch[] now) { current = now.ToList(); }
-		/// <summary>Holds a key down (true) or lets it go; KeyDown is true while held.</summary>
+		/// <summary>Holds a key down (true) or lets it go; GetKeyDown is true in the first frame after the press.</summary>
 		public static void SetKey(string name, bool down)
 		{
-			if (down) { keys.Add(name); keysDown.Add(name); } else { keys.Remove(name); keysDown.Remove(name); }
+			if (down) { if (keys.Add(name)) keysDown.Add(name); } else { keys.Remove(name); keysDown.Remove(name); }
 		}
+
+		internal static void FrameEnded() { keysDown.Clear(); }
 	}
 }

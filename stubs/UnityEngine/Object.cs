@@ -54,8 +54,12 @@ namespace UnityEngine
 		{
 			if (type == typeof(GameObject))
 				return EngineHost.objects.Where(g => g.activeInHierarchy).ToArray();
-			return EngineHost.objects.Where(g => g.activeInHierarchy)
+			Component[] found = EngineHost.objects.Where(g => g.activeInHierarchy)
 				.SelectMany(g => g.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+			// An array of the type asked for, as the engine gives, so that callers may cast it.
+			Object[] result = (Object[])Array.CreateInstance(type, found.Length);
+			found.CopyTo(result, 0);
+			return result;
 		}
 		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
 	}
@@ -149,22 +153,23 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		/// <summary>Finds an active object by name, or by a path of names from a root.</summary>
+		/// <summary>Finds an active object by name, or by a path of names (from a root when it starts with '/').</summary>
 		public static GameObject Find(string name)
 		{
+			bool fromRoot = name.StartsWith("/");
 			string[] parts = name.Trim('/').Split('/');
 			foreach (GameObject go in EngineHost.objects.ToArray()) {
 				if (!go.activeInHierarchy || go.name != parts[parts.Length - 1]) continue;
 				Transform t = go.transform;
 				int i = parts.Length - 1;
 				while (i > 0 && t.parent != null && t.parent.name == parts[i - 1]) { t = t.parent; i--; }
-				if (i == 0 && (parts.Length == 1 || t.parent == null)) return go;
+				if (i == 0 && (!fromRoot || t.parent == null)) return go;
 			}
 			return null;
 		}
 	}
 
-	public class Component : Object
+	public partial class Component : Object
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
@@ -224,7 +229,7 @@ namespace UnityEngine
 		public static void print(object message) { Debug.Log(message); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public partial class Transform : Component, IEnumerable
 	{
 		Transform parentValue;
 		internal readonly List<Transform> children = new List<Transform>();

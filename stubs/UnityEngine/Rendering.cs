@@ -81,11 +81,15 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
-	/// <summary>An orthographic camera looking down +z at the world origin; the screen is Screen.width x Screen.height.</summary>
+	/// <summary>
+	/// An orthographic camera looking down +z; it draws into its rect of the screen (0 to 1 of
+	/// Screen.width x Screen.height), orthographicSize world units above and below its centre.
+	/// </summary>
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 1f;
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 		public float depth;
@@ -98,17 +102,20 @@ namespace UnityEngine
 
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
-		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+		float UnitsPerPixel { get { return 2f * orthographicSize / (rect.height * Screen.height); } }
+		Vector2 ScreenCentre { get { return new Vector2(rect.center.x * Screen.width, rect.center.y * Screen.height); } }
 
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			Vector3 c = transform.position;
-			return new Vector3(c.x + (p.x - Screen.width / 2f) * UnitsPerPixel, c.y + (p.y - Screen.height / 2f) * UnitsPerPixel, c.z + p.z);
+			Vector2 o = ScreenCentre;
+			return new Vector3(c.x + (p.x - o.x) * UnitsPerPixel, c.y + (p.y - o.y) * UnitsPerPixel, c.z + p.z);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p)
 		{
 			Vector3 c = transform.position;
-			return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
+			Vector2 o = ScreenCentre;
+			return new Vector3((p.x - c.x) / UnitsPerPixel + o.x, (p.y - c.y) / UnitsPerPixel + o.y, p.z - c.z);
 		}
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), Vector3.forward); }
 	}
@@ -166,7 +173,7 @@ namespace UnityEngine
 		public bool IsName(string name) { return state != null && (state == name || state.EndsWith("." + name)); }
 	}
 
-	public struct Rect
+	public partial struct Rect
 	{
 		public float x, y, width, height;
 		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
