@@ -210,6 +210,35 @@ public class HomeTests : GameTest
 	}
 
 	[Fact]
+	public void TheGreetingFollowsTheHourOnceASessionAndTheDisplaysFollowTheState()
+	{
+		Played();
+		Mgr<StaminaMgr>().CollectHeart(Mgr<StaminaMgr>().Supply(DateTime.UtcNow));
+		Mgr<StatusMgr>().AddLuck(0, 12);
+		EngineHost.Step();
+		Relaunch();
+		int hour = DateTime.Now.Hour;
+		Home();
+		IdxResCS.IdxRes_SoundMenu.eID greeting = hour < 5 ? IdxResCS.IdxRes_SoundMenu.eID.voGreetingMidnight : hour < 11 ? IdxResCS.IdxRes_SoundMenu.eID.voGreetingMorning
+			: hour < 18 ? IdxResCS.IdxRes_SoundMenu.eID.voGreetingDaytime : IdxResCS.IdxRes_SoundMenu.eID.voGreetingNight;
+		Assert.Equal(Row((int)greeting), Voice);
+		Assert.Equal("012", string.Concat(root.transform.Find("Status/Luck").GetComponentsInChildren<UISprite>().Select(s => s.spriteName.Last())));
+
+		// The hearts were just taken: the time to full shows in hours and minutes, the gauge the hearts there.
+		long seconds = Mgr<StaminaMgr>().GetSecondsUntilMax();
+		string Shown(string n) { return string.Concat(stamina.transform.Find(n).GetComponentsInChildren<UISprite>().Select(s => s.spriteName.Last())); }
+		Assert.Equal((seconds / 3600).ToString("D2") + (seconds / 60 % 60).ToString("D2"), Shown("Hour") + Shown("Minutes"));
+		Assert.Equal((float)Mgr<StaminaMgr>().staminaNum / Mgr<StaminaMgr>().staminaNumMax, stamina.transform.Find("Bar").GetComponent<UIProgressBar>().value, 3);
+
+		// The message is one of the random ones; the greeting is done for this session.
+		UILabel message = new GameObject("Message", typeof(UILabel), typeof(HomeMessageMgr)).GetComponent<UILabel>();
+		EngineHost.Step();
+		var messages = new IdxResCS.File<IdxResCS.IdxRes_HomeMessage>("IdxRes/IdxRes_HomeMessage").Select(d => d[0]);
+		Assert.Contains(message.text, messages.Where(m => m.isRandom).Select(m => m.text));
+		Assert.True(Mgr<StaminaMgr>().isGreetingDone);
+	}
+
+	[Fact]
 	public void RepeatedTouchesBringHappyThenAnnoyedReactions()
 	{
 		Played();

@@ -254,6 +254,41 @@ public class OtherTests : GameTest
 	}
 
 	[Fact]
+	public void StoriesListTheSeenOnesAndReplayOneThenTheViewComesBack()
+	{
+		OtherMainView main = Menu();
+		GameObject root = main.transform.parent.gameObject;
+		EngineHost.BeginScene();
+		new GameObject("InputMgr", typeof(InputMgr));
+		GameObject bg = Child(Child(root, "BGPanel", typeof(UIPanel)), "BG", typeof(UI2DSprite), typeof(MenuBGObj));
+		EngineHost.Bind(bg.GetComponent<MenuBGObj>(), "goNormalEffect", Child(bg, "Normal"));
+		EngineHost.Bind(bg.GetComponent<MenuBGObj>(), "goLoveEffect", Child(bg, "Love"));
+		EngineHost.EndScene();
+		GameObject girlParent = Child(root, "GirlParent"), grid = story.transform.Find("Grid").gameObject;
+		EngineHost.Bind(story, "girlSpriteParent", girlParent);
+		EngineHost.Bind(story, "hideObjects", new System.Collections.Generic.List<GameObject> { grid });
+		EngineHost.Step();
+		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
+		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.Cos02);
+
+		main.OnClickStory();
+		UIButton[] listed = story.GetComponentsInChildren<UIButton>();
+		Assert.Equal(new[] { "Button05_OP_Off", "Button05_SSCos02_Off" }, listed.Select(b => b.normalSprite));
+		UICamera.Click(listed[1].gameObject);
+		EngineHost.Step(20);
+		Assert.NotNull(EventWindow.instance);
+		Assert.False(grid.activeSelf);
+		Assert.Equal(2, girlParent.GetComponentInChildren<GirlSprite>().costumeId);
+		for (int i = 0; i < 6000 && EventWindow.instance != null; i++) {
+			EngineHost.Step();
+			if (EventWindow.instance != null) UICamera.Click(EventWindow.instance.gameObject);
+		}
+		Assert.Null(EventWindow.instance);
+		Assert.True(grid.activeSelf);
+		Assert.True(EngineHost.StepUntil(() => Mgr<InputMgr>().isEnable, 60));
+	}
+
+	[Fact]
 	public void TutorialsListTheFinishedOnesAndReopenOneAndTheViewGoesBack()
 	{
 		OtherMainView main = Menu();
