@@ -42,6 +42,16 @@ public abstract class GameTest : IDisposable
 		Boot();
 	}
 
+	/// <summary>A new phone after the prologue: registered and logged in.</summary>
+	protected static void LoggedIn()
+	{
+		Boot();
+		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
+		EngineHost.Step();
+		Relaunch();
+		Assert.NotNull(KiiCorp.Cloud.Storage.KiiUser.CurrentUser);
+	}
+
 	protected static T Mgr<T>() where T : MonoBehaviour { return SingletonMonoBehaviour<T>.Instance; }
 
 	public void Dispose()

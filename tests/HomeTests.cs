@@ -350,6 +350,15 @@ public class HomeTests : GameTest
 		Assert.True(Mgr<TutorialMgr>().IsFinished(TutorialMgr.eFlags.Ending));
 	}
 
+	/// <summary>Takes every heart and taps the refill button.</summary>
+	void OpenRefill()
+	{
+		foreach (int i in Enumerable.Range(0, Mgr<StaminaMgr>().staminaNumMax)) Mgr<StaminaMgr>().CollectHeart(i);
+		stamina.ManualUpdate();
+		UICamera.Click(stamina.buttonSupply.gameObject);
+		EngineHost.Step(3);
+	}
+
 	[Fact]
 	public void TheRefillButtonFillsHeartsWithLuckOrSendsToTheShopOrRefillsOnceADayByAPost()
 	{
@@ -384,10 +393,7 @@ public class HomeTests : GameTest
 		EngineHost.Step(20);
 
 		// Once a day, a post of the screenshot refills for free.
-		foreach (int i in Enumerable.Range(0, Mgr<StaminaMgr>().staminaNumMax)) Mgr<StaminaMgr>().CollectHeart(i);
-		stamina.ManualUpdate();
-		UICamera.Click(stamina.buttonSupply.gameObject);
-		EngineHost.Step(3);
+		OpenRefill();
 		UICamera.Click(PopupWindow.instance.transform.Find("Window/ButtonShare").gameObject);
 		EngineHost.Step(3);
 		Prime31.TwitterCombo.Post post = Assert.Single(Prime31.TwitterCombo.posts);
@@ -396,10 +402,7 @@ public class HomeTests : GameTest
 		Assert.Equal(Mgr<StaminaMgr>().staminaNumMax, Mgr<StaminaMgr>().staminaNum);
 		Assert.Equal(1, Mgr<StatusMgr>().luckNum);
 		EngineHost.Step(20);
-		foreach (int i in Enumerable.Range(0, Mgr<StaminaMgr>().staminaNumMax)) Mgr<StaminaMgr>().CollectHeart(i);
-		stamina.ManualUpdate();
-		UICamera.Click(stamina.buttonSupply.gameObject);
-		EngineHost.Step(3);
+		OpenRefill();
 		Assert.False(PopupWindow.instance.transform.Find("Window/ButtonShare").gameObject.activeSelf);
 	}
 

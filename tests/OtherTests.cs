@@ -12,13 +12,9 @@ public class OtherTests : GameTest
 	StatusMgr Status { get { return Mgr<StatusMgr>(); } }
 
 	/// <summary>A phone after the prologue: registered and logged in; the interface root.</summary>
-	static void LoggedIn()
+	static void LoggedInWithRoot()
 	{
-		Boot();
-		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
-		EngineHost.Step();
-		Relaunch();
-		Assert.NotNull(KiiUser.CurrentUser);
+		LoggedIn();
 		new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
 	}
 
@@ -44,13 +40,13 @@ public class OtherTests : GameTest
 	{
 		Environment.SetEnvironmentVariable("GAME_DEVICE_DIR", Path.Combine(Path.GetDirectoryName(device), "device2"));
 		EngineHost.Restart();
-		LoggedIn();
+		LoggedInWithRoot();
 	}
 
 	[Fact]
 	public void TheBackupGoesToTheCloudAndAnotherDeviceRestoresItAndRestarts()
 	{
-		LoggedIn();
+		LoggedInWithRoot();
 		Status.AddLuck(3, 4);
 		Status.AddDp(500);
 		Mgr<CostumeMgr>().AcquireCostume(1);
@@ -92,7 +88,7 @@ public class OtherTests : GameTest
 	[Fact]
 	public void AWrongPasswordLogsBackIntoTheDevicesOwnAccountAndChangesNothing()
 	{
-		LoggedIn();
+		LoggedInWithRoot();
 		string first = PlayerPrefs.GetString("Kii_UserName");
 		Status.AddLuck(0, 9);
 		UICamera.Click(Find(MobileChange(), "ButtonOutput"));

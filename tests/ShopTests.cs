@@ -37,16 +37,6 @@ public class ShopTests : GameTest
 		return view;
 	}
 
-	/// <summary>A new phone after the prologue: registered and logged in.</summary>
-	static void LoggedIn()
-	{
-		Boot();
-		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
-		EngineHost.Step();
-		Relaunch();
-		Assert.NotNull(KiiUser.CurrentUser);
-	}
-
 	static GameObject Find(PopupWindow popup, string path) { return popup.transform.Find("Window/" + path).gameObject; }
 	static string Message(PopupWindow popup) { return Find(popup, "Message").GetComponent<UILabel>().text; }
 	static string Text(IdxRes_Text.eID id) { return new File<IdxRes_Text>("IdxRes/IdxRes_Text")[(int)id][0].text; }
