@@ -37,6 +37,6 @@ public class CostumeMain : MonoBehaviour
 	void OnFinishedTutorial ()
 	{
 		// The arrow on the challenge button appears only after the first tutorial popup closes.
-		TutorialArrowObj.Instantiate(buttonChallenge.gameObject, delay:0, isEscape:false);
+		TutorialArrowObj.Instantiate(buttonChallenge.gameObject, ofst:0, isFlip:false);
 	}
 }

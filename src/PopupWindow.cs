@@ -260,6 +260,90 @@ public class PopupWindow : MonoBehaviour
 	}
 	
 	/// <summary>
+	/// タップしてスタート（タップで閉じる）
+	/// </summary>
+	public void InitializeTapToStart( bool isContinue, int num, int limitTime ) {
+		labelTitle.text = isContinue ? "コンティニュー" : "チャレンジ";
+		labelMessage.text = limitTime + "秒以内に" + num + "か所を見つけてください\n\nタップしてスタート";
+		SetButtons( false, false, true );
+		SingletonMonoBehaviour<SSEffectMgr>.Instance.Play( SSEffectMgr.eEffectId.TapStart );
+	}
+	
+	/// <summary>
+	/// コスチューム獲得
+	/// </summary>
+	public void InitializeNewCostume( int costumeId ) {
+		labelMessage.text = "コスチューム「" + SingletonMonoBehaviour<CostumeMgr>.Instance.idxResCostumes[costumeId].costumeName + "」を手に入れました";
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// 時間切れ
+	/// </summary>
+	public void InitializeTimeup() {
+		labelMessage.text = "時間切れです";
+		SetButtons( false, false, true );
+	}
+	
+	/// <summary>
+	/// ギブアップ
+	/// </summary>
+	public void InitializeGiveUp() {
+		labelMessage.text = "チャレンジをやめました";
+		SetButtons( false, false, true );
+	}
+	
+	// ヒントボタン（PopupWindow_Pause）
+	[SerializeField] private UIButton buttonHint;
+	
+	/// <summary>
+	/// 一時停止（ヒントボタンでonHint、ギブアップするかのYes/NoはonClickYesNoDialogへ）
+	/// </summary>
+	public void InitializePause( EventDelegate.Callback onHint ) {
+		labelMessage.text = "ラック" + SingletonMonoBehaviour<CostumeMgr>.Instance.priceHint + "個でヒントを見られます\n\nギブアップしますか？";
+		EventDelegate.Set( buttonHint.onClick, onHint );
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
+	/// コンティニュー（Yes/NoはonClickYesNoDialogへ）
+	/// </summary>
+	public void InitializeContinue() {
+		labelMessage.text = "ラック" + SingletonMonoBehaviour<CostumeMgr>.Instance.priceContinue + "個でコンティニューしますか？";
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
+	/// コンティニューの確認（Yes/NoはonClickYesNoDialogへ）
+	/// </summary>
+	public void InitializeContinue2() {
+		labelMessage.text = "ラックを" + SingletonMonoBehaviour<CostumeMgr>.Instance.priceContinue + "個使います。よろしいですか？\n（所持ラック" + SingletonMonoBehaviour<StatusMgr>.Instance.luckNum + "個）";
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
+	/// コスチューム取得チャレンジへ（DPの価格を表示、Yes/Noをcallbackへ）
+	/// </summary>
+	public void InitializeGotoCostumeGet( int costumeId, OnClickYesNoDialog callback ) {
+		CostumeMgr costumeMgr = SingletonMonoBehaviour<CostumeMgr>.Instance;
+		IdxResCS.IdxRes_Costume costume = costumeMgr.idxResCostumes[costumeId];
+		int price = costumeMgr.costumeDatas[costumeId].isAcquired ? costume.priceHard : costume.price;
+		labelMessage.text = price + "DPで「" + costume.costumeName + "」にチャレンジしますか？";
+		onClickYesNoDialog = callback;
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
+	/// 今日のチャレンジをリセット（ラックの価格を表示、Yes/Noをcallbackへ）
+	/// </summary>
+	public void InitializeResetCostumeGet( int costumeId, OnClickYesNoDialog callback ) {
+		IdxResCS.IdxRes_Costume costume = SingletonMonoBehaviour<CostumeMgr>.Instance.idxResCostumes[costumeId];
+		labelMessage.text = "「" + costume.costumeName + "」は今日チャレンジ済みです。\nラック" + costume.priceResetChallengeTime + "個でもう一度チャレンジしますか？";
+		onClickYesNoDialog = callback;
+		SetButtons( true, true, false );
+	}
+	
+	/// <summary>
 	/// 投稿で回復（ログインしていなければログイン後に投稿）
 	/// </summary>
 	public void OnClickButtonShare() {

@@ -15,6 +15,8 @@ public class SSEffectMgr : SingletonMonoBehaviour<SSEffectMgr>
 		Challenge,
 		Slap,
 		Fever,
+		CosMaster2,
+		CosMaster1 = CosMaster,
 	}
 
 	void Start()

@@ -117,7 +117,7 @@ public class ValkyrieObj : MonoBehaviour
 
 		GameObject girl = girlSpriteParent;
 		girlSprite = GirlSprite.InstantiateWithMask(cosId, 0, girl, true);
-        girlSprite.SetTapEvent( this.OnClick );
+        girlSprite.SetTapEvent( this.OnClick, null );
 
 		CostumeMgr.CostumeData costumeData = SingletonMonoBehaviour<CostumeMgr>.Instance.costumeDatas[cosId];
 		SingletonMonoBehaviour<CostumeMgr>.Instance.SetCsotumeIdAct(cosId);

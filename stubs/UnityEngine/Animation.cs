@@ -31,6 +31,9 @@ namespace UnityEngine
 		public bool isPlaying { get { return endTimes.Values.Any(t => t > Time.time); } }
 		public bool IsPlaying(string name) { float t; return endTimes.TryGetValue(name, out t) && t > Time.time; }
 
+		/// <summary>Plays the default clip, the first of the clips; false when there is none.</summary>
+		public bool Play() { return clips.Length > 0 && Play(clips[0]); }
+
 		/// <summary>Stops every other clip and plays this one; false when there is no such clip.</summary>
 		public bool Play(string animation)
 		{

@@ -1,8 +1,8 @@
-// Stand-in for the engine's rotations and the few other geometry pieces the camera, viewer and
-// screen-fitting scripts use: Quaternion (Euler, AngleAxis, LookRotation, products), a Transform's
-// rotation, LookAt and Rotate (a rotation turns the object itself; it does not move its children),
-// Vector2's angle and dot product, Mathf.Atan2, equality of Rect and Color, Rigidbody (kept state
-// only) and the editor's PropertyAttribute.
+// Stand-in for the engine's rotations and the few other geometry pieces the camera, viewer,
+// screen-fitting and costume challenge scripts use: Quaternion (Euler, AngleAxis, LookRotation,
+// products), a Transform's rotation, LookAt, Rotate and Translate (a rotation turns the object
+// itself; it does not move its children), Vector2's angle and dot product, Mathf.Atan2, equality of
+// Rect and Color, Rigidbody (kept state only) and the editor's PropertyAttribute.
 using System;
 
 namespace UnityEngine
@@ -85,6 +85,9 @@ namespace UnityEngine
 
 		/// <summary>Turns by angle degrees about the object's own axis.</summary>
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
+
+		/// <summary>Moves by translation along the object's own axes.</summary>
+		public void Translate(Vector3 translation) { position += rotation * translation; }
 	}
 
 	public partial struct Vector2
