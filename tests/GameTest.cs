@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_CLOUD_DIR", cloud);
 		Environment.SetEnvironmentVariable("GAME_QUIET", "1");
 		EngineHost.Restart();
+		UnityEngine.Random.seed = 1;
 	}
 
 	/// <summary>The boot scene's objects, created together as the scene would hold them, then one frame.</summary>

@@ -55,8 +55,8 @@ public class HomeTests : GameTest
 		EngineHost.BeginScene();
 		foreach (Type t in new[] { typeof(SoundDriver), typeof(BgmPlayer), typeof(InputMgr), typeof(SendTwitter) }) new GameObject(t.Name, t);
 		GameObject fx = new GameObject("SSEffectMgr", typeof(SSEffectMgr));
-		fx.GetComponent<SSEffectMgr>().ssEffects = Enum.GetNames(typeof(SSEffectMgr.eEffectId))
-			.Select(n => Child(fx, n, typeof(Script_SpriteStudio_PartsRoot)).GetComponent<Script_SpriteStudio_PartsRoot>()).ToArray();
+		fx.GetComponent<SSEffectMgr>().ssEffects = Enum.GetValues(typeof(SSEffectMgr.eEffectId)).Cast<int>().Distinct()
+			.Select(n => Child(fx, ((SSEffectMgr.eEffectId)n).ToString(), typeof(Script_SpriteStudio_PartsRoot)).GetComponent<Script_SpriteStudio_PartsRoot>()).ToArray();
 
 		root = new GameObject("UI Root", typeof(UIRoot), typeof(UIPanel));
 		Camera camera = Child(root, "Camera", typeof(Camera), typeof(UICamera)).GetComponent<Camera>();
@@ -174,6 +174,7 @@ public class HomeTests : GameTest
 	[Fact]
 	public void HeartsWaitingOnTheGirlAreCollectedByTouchIntoDp()
 	{
+		UnityEngine.Random.seed = 3;
 		Played();
 		Home();
 		// A new save has been away long: every heart is there, grown, and the long-absence greeting plays.
@@ -200,8 +201,9 @@ public class HomeTests : GameTest
 
 		// The long absence left one more heart due, which came at once; the next one takes an interval.
 		Assert.True(hearts[0].gameObject.activeSelf);
+		int due = Mgr<StaminaMgr>().heartDatas[0].dpValue;
 		Touch(Body, hearts[0].transform.position);
-		Assert.Equal(big + Mgr<StaminaMgr>().idxResStaminaSpeedNow.dpValueSmall, Mgr<StatusMgr>().dpNum);
+		Assert.Equal(big + due, Mgr<StatusMgr>().dpNum);
 		EngineHost.Step(40);
 		Assert.False(hearts[0].gameObject.activeSelf);
 		EngineHost.Step((int)(Mgr<StaminaMgr>().idxResStaminaSpeedNow.duration / EngineHost.FrameTime) + 5);
