@@ -13,29 +13,11 @@ public class ChallengeTests : GameTest
 	GameObject root, hearts, snapshot, oshii, girlParent;
 	UIButton pause, share;
 
-	static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static T Off<T>(GameObject go) where T : Behaviour
 	{
 		T c = go.GetComponent<T>();
 		c.enabled = false;
 		return c;
-	}
-
-	static NumberSprites Number(GameObject parent, string name, int digits)
-	{
-		GameObject go = Child(parent, name, typeof(NumberSprites));
-		UISprite[] sprites = Enumerable.Range(0, digits).Select(i => {
-			UISprite s = Child(go, "Digit" + i, typeof(UISprite)).GetComponent<UISprite>();
-			s.transform.localPosition = new Vector3(20 * i, 0, 0);
-			return s;
-		}).ToArray();
-		return EngineHost.Bind(go.GetComponent<NumberSprites>(), "sprites", sprites);
 	}
 
 	static void Bind(MonoBehaviour script, params (string, object)[] fields)

@@ -10,31 +10,6 @@ public class CostumeTests : GameTest
 	UIButton challenge, option, detail;
 	GameObject girlParent;
 
-	static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
-	{
-		UIButton button = Child(parent, name, typeof(UIButton)).GetComponent<UIButton>();
-		button.onClick.Add(new EventDelegate { target = target, methodName = method });
-		return button;
-	}
-
-	static NumberSprites Number(GameObject parent, string name, int digits)
-	{
-		GameObject go = Child(parent, name, typeof(NumberSprites));
-		UISprite[] sprites = Enumerable.Range(0, digits).Select(i => {
-			UISprite s = Child(go, "Digit" + i, typeof(UISprite)).GetComponent<UISprite>();
-			s.transform.localPosition = new Vector3(20 * i, 0, 0);
-			return s;
-		}).ToArray();
-		return EngineHost.Bind(go.GetComponent<NumberSprites>(), "sprites", sprites);
-	}
-
 	static GameObject UiRoot()
 	{
 		foreach (Type t in new[] { typeof(SoundDriver), typeof(BgmPlayer), typeof(InputMgr) }) new GameObject(t.Name, t);

@@ -53,6 +53,35 @@ public abstract class GameTest : IDisposable
 		Assert.NotNull(KiiCorp.Cloud.Storage.KiiUser.CurrentUser);
 	}
 
+	// ---- what a scene holds, made by hand ----
+
+	protected static GameObject Child(GameObject parent, string name, params Type[] types)
+	{
+		GameObject go = new GameObject(name, types);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	/// <summary>A NumberSprites with its digit sprites, each with the Animator the counter animation plays.</summary>
+	protected static NumberSprites Number(GameObject parent, string name, int digits)
+	{
+		GameObject go = Child(parent, name, typeof(NumberSprites));
+		UISprite[] sprites = new UISprite[digits];
+		for (int i = 0; i < digits; i++) {
+			sprites[i] = Child(go, "Digit" + i, typeof(UISprite), typeof(Animator)).GetComponent<UISprite>();
+			sprites[i].transform.localPosition = new Vector3(20 * i, 0, 0);
+		}
+		return EngineHost.Bind(go.GetComponent<NumberSprites>(), "sprites", sprites);
+	}
+
+	/// <summary>A button whose onClick calls the target's method, as the scene binds it.</summary>
+	protected static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
+	{
+		UIButton button = Child(parent, name, typeof(UIButton)).GetComponent<UIButton>();
+		button.onClick.Add(new EventDelegate { target = target, methodName = method });
+		return button;
+	}
+
 	protected static T Mgr<T>() where T : MonoBehaviour { return SingletonMonoBehaviour<T>.Instance; }
 
 	public void Dispose()

@@ -17,36 +17,11 @@ public class HomeTests : GameTest
 	UIButton review, osusume;
 	NumberSprites dpNumber;
 
-	static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static NumberSprites Number(GameObject parent, string name, int digits)
-	{
-		GameObject go = Child(parent, name, typeof(NumberSprites));
-		UISprite[] sprites = new UISprite[digits];
-		for (int i = 0; i < digits; i++) {
-			sprites[i] = Child(go, "Digit" + i, typeof(UISprite), typeof(Animator)).GetComponent<UISprite>();
-			sprites[i].transform.localPosition = new Vector3(20 * i, 0, 0);
-		}
-		return EngineHost.Bind(go.GetComponent<NumberSprites>(), "sprites", sprites);
-	}
-
 	static T Tween<T>(GameObject go) where T : UITweener
 	{
 		T tween = go.GetComponent<T>();
 		tween.enabled = false;
 		return tween;
-	}
-
-	static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
-	{
-		UIButton button = Child(parent, name, typeof(UIButton)).GetComponent<UIButton>();
-		button.onClick.Add(new EventDelegate { target = target, methodName = method });
-		return button;
 	}
 
 	/// <summary>The objects the home scene holds, as its scene file would; the boot objects came first.</summary>

@@ -157,13 +157,6 @@ public class OtherTests : GameTest
 	OtherSettingView setting;
 	OtherStoryView story;
 
-	static GameObject Child(GameObject parent, string name, params Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	OtherMainView Menu()
 	{
 		Boot();
