@@ -6,8 +6,13 @@ using Xunit;
 
 public class BootTests : GameTest
 {
-	string SavePath { get { return Path.Combine(device, "CosValSave.bytes"); } }
-	string BackupPath { get { return Path.Combine(device, "CVBack.bytes"); } }
+	/// <summary>Where SaveMgr keeps a file, by the name it holds for it.</summary>
+	string SaveFile(string field)
+	{
+		return Path.Combine(device, (string)typeof(SaveMgr).GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
+	}
+	string SavePath { get { return SaveFile("FilePathName"); } }
+	string BackupPath { get { return SaveFile("BackUpPathName"); } }
 
 	[Fact]
 	public void NewDeviceGetsAnEncryptedSaveWithBackupAndTheNextStartLoadsIt()
