@@ -52,6 +52,13 @@ public class PopupWindow : MonoBehaviour
 	[SerializeField] private UIButton buttonShare;
 	private Action onShare;
 	
+	// タイトル画像（PopupWindow_Simple）
+	[SerializeField] private UISprite sprTitle;
+	// コード入力欄（PopupWindow_PresentCode）
+	[SerializeField] private UIInput uiInput;
+	// ヒントボタン（PopupWindow_Pause）
+	[SerializeField] private UIButton buttonHint;
+	
 	/// <summary>
 	/// ボタンに触れた時のディレクトを通知
 	/// </summary>
@@ -108,8 +115,7 @@ public class PopupWindow : MonoBehaviour
 	/// 利用規約の同意（同意で閉じる）
 	/// </summary>
 	public void InitializeFirstConfirm() {
-		var file = new IdxResCS.File<IdxResCS.IdxRes_Text>( "IdxRes/IdxRes_Text" );
-		labelMessage.text = file[(int)IdxResCS.IdxRes_Text.eID.PolicyData00][0].text;
+		InitializeLargeText( IdxResCS.IdxRes_Text.eID.PolicyData00 );
 		SetButtons( true, false, false );
 	}
 	
@@ -120,11 +126,6 @@ public class PopupWindow : MonoBehaviour
 		Application.OpenURL( GameDefine.ANNOUNCE_URL );
 		SetButtons( false, false, true );
 	}
-	
-	// タイトル画像（PopupWindow_Simple）
-	[SerializeField] private UISprite sprTitle;
-	// コード入力欄（PopupWindow_PresentCode）
-	[SerializeField] private UIInput uiInput;
 	
 	/// <summary>
 	/// タイトル画像とメッセージ（閉じるボタン）
@@ -189,20 +190,20 @@ public class PopupWindow : MonoBehaviour
 	public void OnClickButtonPresentCode() {
 		var presentCodeMgr = SingletonMonoBehaviour<PresentCodeMgr>.Instance;
 		string code = uiInput.value;
+		int idx = presentCodeMgr.GetCodeIdx( code );
 		if ( string.IsNullOrEmpty( code ) ) {
 			labelMessage.text = "コードが入力されていません。";
 		}
 		else if ( !presentCodeMgr.IsValid( code ) ) {
 			labelMessage.text = "コードが正しくありません。";
 		}
-		else if ( presentCodeMgr.IsUsed( presentCodeMgr.GetCodeIdx( code ) ) ) {
+		else if ( presentCodeMgr.IsUsed( idx ) ) {
 			labelMessage.text = "このコードは使用済みです。";
 		}
 		else {
-			int luckNum = presentCodeMgr.Use( presentCodeMgr.GetCodeIdx( code ) );
+			int luckNum = presentCodeMgr.Use( idx );
 			KiiDataMgr.setPresentCode( code );
-			labelMessage.text = "ラックを" + luckNum + "個獲得しました";
-			SetButtons( false, false, true );
+			InitializeGotLuck( luckNum );
 		}
 	}
 	
@@ -292,9 +293,6 @@ public class PopupWindow : MonoBehaviour
 		labelMessage.text = "チャレンジをやめました";
 		SetButtons( false, false, true );
 	}
-	
-	// ヒントボタン（PopupWindow_Pause）
-	[SerializeField] private UIButton buttonHint;
 	
 	/// <summary>
 	/// 一時停止（ヒントボタンでonHint、ギブアップするかのYes/NoはonClickYesNoDialogへ）

@@ -57,15 +57,7 @@ namespace KiiCorp.Cloud.Storage
 	{
 		static Regex safeName = new Regex(@"^[A-Za-z0-9_\-.]+$");
 
-		internal static string Root
-		{
-			get
-			{
-				string dir = Environment.GetEnvironmentVariable("GAME_CLOUD_DIR");
-				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Directory.GetCurrentDirectory(), "cloud");
-				return Path.GetFullPath(dir);
-			}
-		}
+		internal static string Root { get { return Application.SettingFolder("GAME_CLOUD_DIR", "cloud"); } }
 
 		internal static string CheckName(string name, string what)
 		{

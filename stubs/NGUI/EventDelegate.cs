@@ -114,18 +114,13 @@ public class EventDelegate
 		list.Add(n);
 	}
 
-	public static bool Remove(List<EventDelegate> list, Callback callback)
+	public static bool Remove(List<EventDelegate> list, Callback callback) { return RemoveFirst(list, d => d.Matches(callback)); }
+	public static bool Remove(List<EventDelegate> list, EventDelegate ev) { return RemoveFirst(list, d => d.Matches(ev)); }
+
+	static bool RemoveFirst(List<EventDelegate> list, Predicate<EventDelegate> match)
 	{
 		if (list == null) return false;
-		int i = list.FindIndex(d => d != null && d.Matches(callback));
-		if (i < 0) return false;
-		list.RemoveAt(i);
-		return true;
-	}
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		int i = list.FindIndex(d => d != null && d.Matches(ev));
+		int i = list.FindIndex(d => d != null && match(d));
 		if (i < 0) return false;
 		list.RemoveAt(i);
 		return true;

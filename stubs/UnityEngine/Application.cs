@@ -35,12 +35,17 @@ namespace UnityEngine
 		{
 			get
 			{
-				string dir = Environment.GetEnvironmentVariable("GAME_DEVICE_DIR");
-				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Directory.GetCurrentDirectory(), "device");
-				dir = Path.GetFullPath(dir);
+				string dir = SettingFolder("GAME_DEVICE_DIR", "device");
 				Directory.CreateDirectory(dir);
 				return dir;
 			}
+		}
+
+		/// <summary>The full path of a folder a setting names, or of the default one under the working directory.</summary>
+		internal static string SettingFolder(string variable, string defaultName)
+		{
+			string dir = Environment.GetEnvironmentVariable(variable);
+			return Path.GetFullPath(string.IsNullOrEmpty(dir) ? Path.Combine(Directory.GetCurrentDirectory(), defaultName) : dir);
 		}
 
 		/// <summary>Ends the current scene at the end of this frame; scenes themselves are not built.</summary>

@@ -61,7 +61,7 @@ namespace UnityEngine
 			found.CopyTo(result, 0);
 			return result;
 		}
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 	}
 
 	/// <summary>
