@@ -97,9 +97,7 @@ public class ChallengeTests : GameTest
 	/// <summary>A player past the first costume tutorials, with the challenge's tutorial seen unless asked.</summary>
 	void Played(bool firstChallenge = false)
 	{
-		Boot();
-		foreach (TutorialMgr.eFlags f in new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume, TutorialMgr.eFlags.CostumeFirst, TutorialMgr.eFlags.CostumeAfterGet })
-			Mgr<TutorialMgr>().SetFlag(f);
+		Boot(TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume, TutorialMgr.eFlags.CostumeFirst, TutorialMgr.eFlags.CostumeAfterGet);
 		if (!firstChallenge) Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.CostumeGetFirst);
 	}
 

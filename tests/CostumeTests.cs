@@ -57,9 +57,7 @@ public class CostumeTests : GameTest
 	/// <summary>A player who has been through the costume screen's tutorials.</summary>
 	void Played(params TutorialMgr.eFlags[] more)
 	{
-		Boot();
-		foreach (TutorialMgr.eFlags f in new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume, TutorialMgr.eFlags.CostumeFirst, TutorialMgr.eFlags.CostumeAfterGet }.Concat(more))
-			Mgr<TutorialMgr>().SetFlag(f);
+		Boot(new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume, TutorialMgr.eFlags.CostumeFirst, TutorialMgr.eFlags.CostumeAfterGet }.Concat(more).ToArray());
 	}
 
 	Transform Item(int id) { return list.transform.Find("CosButton" + id.ToString("D2")); }
@@ -221,8 +219,7 @@ public class CostumeTests : GameTest
 	[Fact]
 	public void TheFirstVisitTeachesTheScreenOffersOnlyTheSailorSuitAndThenPointsAtItsChallenge()
 	{
-		Boot();
-		foreach (TutorialMgr.eFlags f in new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume }) Mgr<TutorialMgr>().SetFlag(f);
+		Boot(TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeToCostume);
 		Mgr<StatusMgr>().AddDp(100);
 		List();
 		Assert.Equal(PopupWindow.eType.Tutorial, PopupWindow.instance.type);

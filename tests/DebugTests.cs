@@ -67,8 +67,7 @@ public class DebugTests : GameTest
 	[Fact]
 	public void TheCloudDebugScreenUploadsItsConfigDeletesTheBucketAndDropsTheUser()
 	{
-		Boot();
-		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
+		Boot(TutorialMgr.eFlags.HomePrologue);
 		EngineHost.Step();
 		Relaunch();
 		string first = PlayerPrefs.GetString("Kii_UserName");

@@ -24,8 +24,11 @@ public abstract class GameTest : IDisposable
 		UnityEngine.Random.seed = 1;
 	}
 
-	/// <summary>The boot scene's objects, created together as the scene would hold them, then one frame.</summary>
-	protected static void Boot()
+	/// <summary>
+	/// The boot scene's objects, created together as the scene would hold them, then one frame; the
+	/// stories and tutorials named are the ones the player has already seen.
+	/// </summary>
+	protected static void Boot(params TutorialMgr.eFlags[] seen)
 	{
 		EngineHost.BeginScene();
 		foreach (Type t in new[] { typeof(GameMgr), typeof(StatusMgr), typeof(TutorialMgr), typeof(CostumeMgr), typeof(StaminaMgr),
@@ -33,6 +36,7 @@ public abstract class GameTest : IDisposable
 			new GameObject(t.Name, t);
 		EngineHost.EndScene();
 		EngineHost.Step();
+		foreach (TutorialMgr.eFlags f in seen) Mgr<TutorialMgr>().SetFlag(f);
 	}
 
 	/// <summary>The app is killed and launched again on the same device.</summary>
@@ -46,8 +50,7 @@ public abstract class GameTest : IDisposable
 	/// <summary>A new phone after the prologue: registered and logged in.</summary>
 	protected static void LoggedIn()
 	{
-		Boot();
-		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
+		Boot(TutorialMgr.eFlags.HomePrologue);
 		EngineHost.Step();
 		Relaunch();
 		Assert.NotNull(KiiCorp.Cloud.Storage.KiiUser.CurrentUser);

@@ -113,9 +113,7 @@ public class HomeTests : GameTest
 	/// <summary>A player past the prologue and the first home tutorials.</summary>
 	void Played(params TutorialMgr.eFlags[] more)
 	{
-		Boot();
-		foreach (TutorialMgr.eFlags f in new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeFirst, TutorialMgr.eFlags.HomeSecond, TutorialMgr.eFlags.HomeToCostume }.Concat(more))
-			Mgr<TutorialMgr>().SetFlag(f);
+		Boot(new[] { TutorialMgr.eFlags.HomePrologue, TutorialMgr.eFlags.HomeFirst, TutorialMgr.eFlags.HomeSecond, TutorialMgr.eFlags.HomeToCostume }.Concat(more).ToArray());
 	}
 
 	HomeDokidokiHeartObj[] Hearts { get { return girl.transform.parent.Find("Hearts").GetComponentsInChildren<HomeDokidokiHeartObj>(); } }
@@ -235,8 +233,7 @@ public class HomeTests : GameTest
 	[Fact]
 	public void TheHomeTutorialsOpenWhenTheirConditionsAreMet()
 	{
-		Boot();
-		Mgr<TutorialMgr>().SetFlag(TutorialMgr.eFlags.HomePrologue);
+		Boot(TutorialMgr.eFlags.HomePrologue);
 		Home();
 		Assert.Equal(PopupWindow.eType.Tutorial, PopupWindow.instance.type);
 		Assert.Equal("Tutorial1-1", PopupWindow.instance.transform.Find("Window/Sprite").GetComponent<UI2DSprite>().sprite2D.name);
