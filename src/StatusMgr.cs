@@ -328,10 +328,10 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
 	/// <param name="obj"></param>
 	internal void LoadBackupKiiData(KiiObject obj, ref SaveData saveData)
 	{
-		// Fields are assigned directly, so the luckNum setter and its cloud count update do not
-		// run.
 		m_luckNumBought = (int)obj["luckNumBought"];
-		m_luckNumFree = (int)obj["luckNumFree"];
+		m_luckNumFree = 0;
+		// The luckNum setter puts the free luck back and sets this phone's store count to the total.
+		luckNum = m_luckNumBought + (int)obj["luckNumFree"];
 		dpNum = (int)obj["dpNum"];
 
 		Save (ref saveData);

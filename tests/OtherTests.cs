@@ -83,6 +83,9 @@ public class OtherTests : GameTest
 		Assert.False(Mgr<StaminaMgr>().isEnableStaminaNotice);
 		Assert.True(Mgr<TutorialMgr>().IsFinished(TutorialMgr.eFlags.HomeFirst));
 		Assert.True(Mgr<PresentCodeMgr>().IsUsed(Mgr<PresentCodeMgr>().GetCodeIdx("SPRING2024")));
+		EngineHost.Pause(true);
+		EngineHost.Pause(false);
+		Assert.Equal(12, Status.luckNum);
 	}
 
 	[Fact]
