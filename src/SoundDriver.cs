@@ -282,8 +282,7 @@ public class SoundDriver : SingletonMonoBehaviour<SoundDriver>
 			return false;
 		}
 		
-		// Scaled by the voice volume, not volumeSe.
-		volume = SingletonMonoBehaviour<SoundMgr>.Instance.volumeVoice * volume;
+		volume = SingletonMonoBehaviour<SoundMgr>.Instance.volumeSe * volume;
 		if (isOneShot)
 		{
 			// One-shots can overlap and leave the source's clip and volume unchanged.

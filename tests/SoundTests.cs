@@ -44,12 +44,16 @@ public class SoundTests : GameTest
 		Assert.False(SoundDriver.isPlayingVoice);
 		Assert.Equal(1, finished);
 
-		// An effect is a one-shot: the sources' clips stay as they were.
+		// An effect is a one-shot at the effect volume, whatever the voice volume: the sources' clips stay as they were.
 		IdxRes_SoundData slap = Row("IdxRes_SoundMenu", (int)SoundDriver.SE_TYPE.SE_BV_SLAP);
+		Mgr<SoundMgr>().SetVolume(SoundMgr.eSoundType.Voice, 0f);
+		Mgr<SoundMgr>().SetVolume(SoundMgr.eSoundType.Se, 0.9f);
+		SoundDriver.SetSeVolume(0.9f);
 		Assert.True(SoundDriver.PlaySe((int)SoundDriver.SE_TYPE.SE_BV_SLAP));
 		AudioSource.Played last = AudioSource.played.Last();
 		Assert.True(last.oneShot);
 		Assert.Equal(slap.audio, last.clip);
+		Assert.Equal(0.9f * 0.9f * slap.volume, last.volume, 5);
 		Assert.Null(se.clip);
 		Assert.True(SoundDriver.PlaySe(SoundMgr.eSE.Button));
 		Assert.Equal(Row("IdxRes_SoundMenu", (int)IdxRes_SoundMenu.eID.ButtonOk).audio, AudioSource.played.Last().clip);
