@@ -97,24 +97,32 @@ public class InventoryTests : GameTest
 	public void AnAttachmentPointHoldsOneCopyOfTheItemsPrefabAtItsOrigin()
 	{
 		EngineHost.BeginScene();
+		GameObject capModel = new GameObject("CapModel");
+		capModel.transform.localPosition = new Vector3(9, 9, 9);
+		database.items[1].model = capModel;
+		GameObject hero = new GameObject("Hero", typeof(EquipItems));
+		hero.GetComponent<EquipItems>().itemIDs = new[] { 1 };
+		InvAttachmentPoint head = new GameObject("Head", typeof(InvAttachmentPoint)).GetComponent<InvAttachmentPoint>();
 		InvAttachmentPoint hand = new GameObject("Hand", typeof(InvAttachmentPoint)).GetComponent<InvAttachmentPoint>();
-		hand.transform.position = new Vector3(3, 4, 0);
-		GameObject swordModel = new GameObject("SwordModel"), axeModel = new GameObject("AxeModel");
-		swordModel.transform.localPosition = new Vector3(9, 9, 9);
+		head.slot = InvBaseItem.Slot.Head;
+		hand.slot = InvBaseItem.Slot.Weapon;
+		head.transform.parent = hand.transform.parent = hero.transform;
+		head.transform.position = new Vector3(3, 4, 0);
+		UIEquipmentSlot headSlot = new GameObject("HeadSlot", typeof(UIEquipmentSlot)).GetComponent<UIEquipmentSlot>();
+		headSlot.slot = InvBaseItem.Slot.Head;
 		EngineHost.EndScene();
+		EngineHost.Step();
 
-		GameObject held = hand.Attach(swordModel);
-		Assert.Same(held, hand.Attach(swordModel));
-		Assert.Equal(new Vector3(3, 4, 0), held.transform.position);
-		Assert.Same(hand.transform, Assert.Single(hand.transform.Cast<Transform>()).parent);
+		Transform held = Assert.Single(head.transform.Cast<Transform>());
+		Assert.Equal("CapModel(Clone)", held.name);
+		Assert.Equal(new Vector3(3, 4, 0), held.position);
+		Assert.Equal(0, hand.transform.childCount);
 
-		GameObject axe = hand.Attach(axeModel);
+		// The slot's click takes the cap off, and the copy goes with it.
+		headSlot.equipment = hero.GetComponent<InvEquipment>();
+		UICamera.Click(headSlot.gameObject);
 		EngineHost.Step();
 		Assert.False(held);
-		Assert.Equal("AxeModel(Clone)", Assert.Single(hand.transform.Cast<Transform>()).name);
-		hand.Attach(null);
-		EngineHost.Step();
-		Assert.False(axe);
-		Assert.Equal(0, hand.transform.childCount);
+		Assert.Equal(0, head.transform.childCount);
 	}
 }

@@ -2,9 +2,11 @@
 // UIItemStorage, UIItemSlot), written from what the project's inventory scripts call. A database
 // is a component listing base items; an item's ID is its index in its database, plus 65536 for
 // each database before it in InvDatabase.list. Equipment holds one item per slot and refuses an
-// item made for another slot; storage holds items by index. A slot answers a click: with an item
-// in hand it drops it there and takes what was there into the hand; with an empty hand it picks up
-// the slot's item.
+// item made for another slot; when a slot's item changes, each InvAttachmentPoint for that slot
+// under the equipment shows the new item's model, or nothing (the point is a src/ script, so it is
+// found by its type name and called by reflection). Storage holds items by index. A slot answers a
+// click: with an item in hand it drops it there and takes what was there into the hand; with an
+// empty hand it picks up the slot's item.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,6 +36,8 @@ public class InvBaseItem
 	public Slot slot = Slot.None;
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
+	/// <summary>The model shown at the character's attachment points while the item is worn.</summary>
+	public GameObject model;
 }
 
 [Serializable]
@@ -73,6 +77,12 @@ public class InvEquipment : MonoBehaviour
 		if (slot == InvBaseItem.Slot.None || (item != null && item.baseItem.slot != slot)) return item;
 		InvGameItem previous = mItems[(int)slot];
 		mItems[(int)slot] = item;
+		foreach (MonoBehaviour point in GetComponentsInChildren<MonoBehaviour>())
+		{
+			Type type = point.GetType();
+			if (type.Name == "InvAttachmentPoint" && (InvBaseItem.Slot)type.GetField("slot").GetValue(point) == slot)
+				type.GetMethod("Attach").Invoke(point, new object[] { item != null ? item.baseItem.model : null });
+		}
 		return previous;
 	}
 
