@@ -279,8 +279,9 @@ public static class SaveMgr
 					{
 						string filepath = filePath.Replace(FilePathName, string.Empty);
 						// The backup overwrites the main file first, then is loaded the same way;
-						// if it also fails, the else branch runs.
-						File.Copy(filepath + BackUpPathName, filePath, true);
+						// if it also fails, the else branch runs; with no backup, Load formats fresh data.
+						if(File.Exists(filepath + BackUpPathName))
+							File.Copy(filepath + BackUpPathName, filePath, true);
 						Load(filepath + BackUpPathName);
 						return;
 					}

@@ -40,7 +40,7 @@ public class BootTests : GameTest
 	}
 
 	[Fact]
-	public void ADamagedSaveFallsBackToTheBackupAndBothDamagedGiveANewSave()
+	public void ADamagedSaveFallsBackToTheBackupAndBothDamagedOrNoBackupGiveANewSave()
 	{
 		Boot();
 		Mgr<StatusMgr>().AddDp(50);
@@ -62,5 +62,12 @@ public class BootTests : GameTest
 
 		Relaunch();
 		Assert.Equal(0, Mgr<StatusMgr>().dpNum);
+
+		EngineHost.Restart();
+		File.WriteAllBytes(SavePath, new byte[100]);
+		File.Delete(BackupPath);
+		Boot();
+		Assert.Equal(File.ReadAllBytes(SavePath), File.ReadAllBytes(BackupPath));
+		Assert.Equal(1, Mgr<CostumeMgr>().costumeNum);
 	}
 }
