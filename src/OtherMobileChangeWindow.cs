@@ -110,6 +110,7 @@ public class OtherMobileChangeWindow : MonoBehaviour
 					
 				if (e != null) {
 					Debug.LogError("Failed to save" + e.ToString());
+					PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップの保存に失敗しました。\n\n通信環境の良い所で\nもう一度お試しください。" );
 					return;
 				}
 				
@@ -175,6 +176,14 @@ public class OtherMobileChangeWindow : MonoBehaviour
 		
 						if (e2 != null) {
 							Debug.LogError("Failed to query " + e2.ToString());
+							// 元のアカウントに戻す
+							KiiUser.LogOut();
+							KiiUser.LogIn( PlayerPrefs.GetString( "Kii_UserName" ), PlayerPrefs.GetString( "Kii_Password" ), (KiiUser user3, System.Exception e3 ) => {
+								if( e3 != null ) {
+									Debug.Log("Reset LoginError!!!" + e3.ToString());
+								}
+							});
+							PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップデータを取得できませんでした。\n\nもう一度お試しください。" );
 						}
 						else{
 							PlayerPrefs.SetString( "Kii_UserName", textBackupId.text );

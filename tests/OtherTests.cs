@@ -114,6 +114,22 @@ public class OtherTests : GameTest
 	}
 
 	[Fact]
+	public void AnAccountWithNoBackupIsToldAndTheDeviceKeepsItsOwnAccount()
+	{
+		LoggedInWithRoot();
+		string first = PlayerPrefs.GetString("Kii_UserName"), password = PlayerPrefs.GetString("Kii_Password");
+		SecondDevice();
+		string own = KiiUser.CurrentUser.ID, ownName = PlayerPrefs.GetString("Kii_UserName");
+		PopupWindow popup = MobileChange();
+		Type(popup, first, password);
+		Assert.Equal(own, KiiUser.CurrentUser.ID);
+		Assert.NotSame(popup, PopupWindow.instance);
+		Assert.StartsWith("バックアップデータを取得できませんでした。", Message(PopupWindow.instance));
+		Assert.Equal(ownName, PlayerPrefs.GetString("Kii_UserName"));
+		Assert.True(popup.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void FacebookSignsInAsksForPublishingAndPostsTheScreenshotWithItsMessage()
 	{
 		Boot();
