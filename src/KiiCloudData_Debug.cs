@@ -35,7 +35,7 @@ public class KiiCloudData_Debug : MonoBehaviour {
 
 		try {
 			// Runs a synchronous query and deletes every object in the bucket; errors are
-			// swallowed for each object and for the whole call.
+			// logged for each object and for the whole call.
 			KiiQueryResult<KiiObject> result = Kii.Bucket("DokiCosConfig").Query(query);
 
 			Debug.Log("delete object ");
@@ -44,11 +44,13 @@ public class KiiCloudData_Debug : MonoBehaviour {
 				try{
 					Debug.Log("delete");
 					o.Delete();
-				}catch (Exception){
+				}catch (Exception e){
+					Debug.Log("Execution failed : " + e.ToString());
 				}
 			}
 
-		} catch (Exception) {
+		} catch (Exception e) {
+			Debug.Log("Execution failed : " + e.ToString());
 		}
 	}
 
@@ -68,9 +70,8 @@ public class KiiCloudData_Debug : MonoBehaviour {
 
 		obj["Version"] = textSave.text;
 		obj["PresentCode"] = checkpresentcode;
-		// Announce takes the AppVador checkbox value; AD_* fields and ReviewVersion are not
-		// written here.
-		obj["Announce"] = checkappVard;
+		// Announce, the other AD_* fields and ReviewVersion are not written here.
+		obj["AD_AppVador"] = checkappVard;
 
 		obj.SaveAllFields (true, delegate(KiiObject savedObj, Exception e) {
 			if (e != null) {

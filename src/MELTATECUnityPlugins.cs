@@ -6,11 +6,12 @@ public class MELTATECUnityPlugins {
 	/// cached between calls; Android only.
 	/// </summary>
 	public static void ScreenName(string screename){
-		AndroidJavaClass GoogleAnalytics = new AndroidJavaClass("jp.co.jupiter.unityplugins.googleanalytics");
-		AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-		Debug.Log("initGAI"); 
-		GoogleAnalytics.CallStatic("ScreenName", new object[] { currentActivity, screename });
+		using (AndroidJavaClass GoogleAnalytics = new AndroidJavaClass("jp.co.jupiter.unityplugins.googleanalytics"))
+		using (AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")) {
+			Debug.Log("initGAI"); 
+			GoogleAnalytics.CallStatic("ScreenName", new object[] { currentActivity, screename });
+		}
 	}
 
 	/// <summary>

@@ -53,11 +53,15 @@ public class SendFacebook : MonoBehaviour
 	}
 
 	/// <summary>
-	/// loginFailedEvent is not removed here, unlike the other two handlers.
+	/// loginFailedEvent is not removed here, unlike the other two handlers, but in OnDestroy.
 	/// </summary>
 	void OnDisable(){
 		FacebookManager.sessionOpenedEvent -= LoginSuccess;
 		FacebookManager.reauthorizationSucceededEvent -= ReauthSuccess;
+	}
+
+	void OnDestroy(){
+		FacebookManager.loginFailedEvent -= loginFailedEvent;
 	}
 
 	//ログイン成功

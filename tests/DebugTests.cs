@@ -90,7 +90,7 @@ public class DebugTests : GameTest
 		string bucket = Path.Combine(Assert.Single(Directory.GetDirectories(Path.Combine(cloud, "buckets"))), "objects");
 		using (JsonDocument sent = JsonDocument.Parse(File.ReadAllText(Path.Combine(bucket, "MasterData00_Debug.json")))) {
 			JsonElement o = sent.RootElement;
-			Assert.Equal(("1.0.5", true, false), (o.GetProperty("Version").GetString(), o.GetProperty("PresentCode").GetBoolean(), o.GetProperty("Announce").GetBoolean()));
+			Assert.Equal(("1.0.5", true, false), (o.GetProperty("Version").GetString(), o.GetProperty("PresentCode").GetBoolean(), o.GetProperty("AD_AppVador").GetBoolean()));
 		}
 
 		// The operators' other objects in the bucket go too.
