@@ -94,6 +94,7 @@ public class OtherMobileChangeWindow : MonoBehaviour
 		if ( user == null ) {
 			
 			Debug.Log("login error");
+			PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップの保存に失敗しました。\n\n通信環境の良い所で\nもう一度お試しください。" );
 			return;
 			
 		}
