@@ -48,6 +48,8 @@ public class BgmPlayer : SingletonMonoBehaviour<BgmPlayer> {
 	// 再生
 	//----------------------
 	internal void Play() {
+		// A fade still running from Stop would lower and then stop the new music.
+		StopAllCoroutines();
 		if (!audio) Initialize();
 		audio.volume = SoundMgr.Instance.volumeBgm * DEFAULT_VOLUME;
 		audio.Play();
@@ -61,6 +63,7 @@ public class BgmPlayer : SingletonMonoBehaviour<BgmPlayer> {
 		// The same clip is not restarted; it is only resumed if it has stopped.
 		if (audio && audio.clip && audio.clip.name == bgmName) {
 			if (!audio.isPlaying) Play();
+			else { StopAllCoroutines(); audio.volume = SoundMgr.Instance.volumeBgm * DEFAULT_VOLUME; }
 			return;
 		}
 

@@ -121,6 +121,16 @@ public class SoundTests : GameTest
 		Assert.Same(clip, bgm.audio.clip);
 		Assert.True(bgm.audio.isPlaying);
 
+		// A new track, or the same one, asked for while a fade-out runs plays on at full volume.
+		for (int i = 0; i < 2; i++) {
+			bgm.Stop();
+			EngineHost.Step(5);
+			bgm.Play("bgm_01");
+			EngineHost.Step(40);
+			Assert.True(bgm.IsPlaying("bgm_01"));
+			Assert.Equal(Mgr<SoundMgr>().volumeBgm * 0.3f, bgm.audio.volume, 5);
+		}
+
 		Mgr<SoundMgr>().SetVolume(SoundMgr.eSoundType.Bgm, 0f);
 		bgm.SetVolume();
 		Assert.False(bgm.audio.isPlaying);
