@@ -210,7 +210,7 @@ public class CameraScript : MonoBehaviour {
             float	subAngle = xAngleGoal - xAngle;
             // Each frame's step is capped at xSpeed degrees, so a 90-degree goal takes about 9
             // frames at the default speed.
-            xAngle += CameraScript.ClampAngle( subAngle , -xSpeed , xSpeed);
+            xAngle += Mathf.Clamp( subAngle , -xSpeed , xSpeed);
 
             Quaternion rotation = Quaternion.Euler(yAngle, xAngle, 0);
             Vector3 position = new Vector3(0, 0, -distance);

@@ -79,6 +79,7 @@ public class ViewerTests : GameTest
 		EngineHost.BeginScene();
 		CameraScript cam = new GameObject("Main Camera", typeof(Camera), typeof(CameraScript)).GetComponent<CameraScript>();
 		cam.target = new GameObject("Target").transform;
+		new GameObject("Input", typeof(InputScript));
 		EngineHost.EndScene();
 		EngineHost.Step();
 		float Distance() { return cam.transform.position.magnitude; }
@@ -112,5 +113,16 @@ public class ViewerTests : GameTest
 		Hold("a", 12);
 		Assert.Equal(-135f, Yaw(), 3);
 		Assert.Equal(100f, Distance(), 3);
+
+		// A fast drag runs the goal 200 degrees ahead: the camera turns all the way and keys work again.
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(0, 300), phase = TouchPhase.Began });
+		EngineHost.Step();
+		Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(1200, 300), phase = TouchPhase.Moved });
+		EngineHost.Step();
+		Input.SetTouches();
+		EngineHost.Step(30);
+		Assert.Equal(65f, Yaw(), 3);
+		Hold("a", 12);
+		Assert.Equal(155f, Yaw(), 3);
 	}
 }
