@@ -199,9 +199,12 @@ public class FadeObject_Color : MonoBehaviour {
 		m_proc = eProc.FadeInHalt;
 
 		// コールバックを呼ぶ
-		if( m_onFinished != null ){
+		// Cleared before the call, so a later Hide does not run it again.
+		Action onFinished = m_onFinished;
+		m_onFinished = null;
+		if( onFinished != null ){
 			// The callback runs last, so it may start another fade straight away.
-			m_onFinished();
+			onFinished();
 		}
 	}
 
@@ -212,8 +215,10 @@ public class FadeObject_Color : MonoBehaviour {
 		m_proc = eProc.FadeOutHalt;
 
 		// コールバックを呼ぶ
-		if( m_onFinished != null ){
-			m_onFinished();
+		Action onFinished = m_onFinished;
+		m_onFinished = null;
+		if( onFinished != null ){
+			onFinished();
 		}
 	}
 

@@ -56,6 +56,7 @@ public class NumberSprites : MonoBehaviour
 		if(sprites.Length < digit){
 			if(sprites.Length<2){
 				Debug.LogError("NumberSprites.SetNumber error : NumberSprites must have members more than 2 sprites.");
+				return;
 			}
 			int start_index = sprites.Length;
 			System.Array.Resize(ref sprites, digit);
@@ -71,9 +72,9 @@ public class NumberSprites : MonoBehaviour
 			}
 		}else if(sprites.Length > digit){
 			if(postSprite != null && sprites.Length >= 2){
-				var diff = postSprite.transform.localPosition - sprites[sprites.Length-1].transform.localPosition;
+				var diff = sprites[1].transform.localPosition - sprites[0].transform.localPosition;
 				// Places the post sprite one slot past the last shown digit, measured from slot 0
-				// by its gap to the last slot.
+				// by the step between slots.
 				var posx = sprites[0].transform.localPosition.x + (diff.x)*digit;
 				postSprite.transform.localPosition = new Vector3(posx, postSprite.transform.localPosition.y, postSprite.transform.localPosition.z);
 			}

@@ -226,6 +226,14 @@ public class ScreenTests : GameTest
 		Assert.Equal(80f, sprites[4].transform.localPosition.x);
 		number.num = -1;
 		Assert.All(sprites, s => Assert.Equal("", s.spriteName));
+
+		// Unpadded, a post sprite sits one step past the last shown digit, however often the number changes.
+		UISprite post = Child("Post", number.gameObject, typeof(UISprite)).GetComponent<UISprite>();
+		post.transform.localPosition = new Vector3(100, 0, 0);
+		EngineHost.Bind(EngineHost.Bind(number, "postSprite", post), "isDispZero", false);
+		number.num = 7;
+		number.num = 42;
+		Assert.Equal(40f, post.transform.localPosition.x);
 	}
 
 	[Fact]
@@ -293,6 +301,8 @@ public class ScreenTests : GameTest
 		EngineHost.Step(10);
 		Assert.True(fade.isEndFadeOut);
 		Assert.Equal(1f, sprite.material.color.a);
+		Assert.Equal(1, called);
+		fade.Hide();
 		Assert.Equal(1, called);
 
 		fade.fadeSeconds = 0f;
