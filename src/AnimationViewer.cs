@@ -37,6 +37,7 @@ public class AnimationViewer : SingletonMonoBehaviour<AnimationViewer> {
 				TargetChara = charas[0].transform;
 			else{
 				Debug.LogWarning("AnimationのあるGameObjectが存在しません。");
+				enabled = false;
 				return;
 			}
 		}

@@ -242,6 +242,8 @@ public class EventWindow : MonoBehaviour
 					var sprite = goBlackMask.GetComponent<UISprite>();
 					sprite.color = Color.white;
 					labelMessage.color = Color.black;
+				} else {
+					goBlackMask.GetComponent<UISprite>().color = Color.black;
 				}
 				
 				tapWaitCnt = 0.0f;

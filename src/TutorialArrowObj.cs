@@ -79,7 +79,7 @@ public class TutorialArrowObj : MonoBehaviour
     public void Destroy()
     {
         gameObject.SetActive(false);
-        instance = null;
+        if (instance == this) instance = null;
         // With an argument this binds to UnityEngine.Object.Destroy rather than this method, so
         // there is no recursion.
         Destroy(gameObject);
