@@ -59,7 +59,7 @@ public class HomeGirlObj : MonoBehaviour
     bool isDebugMode;
     
     /// <summary>
-    /// 初期化したか
+    /// 衣装を設定したか（ChangeCostume か Initialize で立つ）
     /// </summary>
     bool isInitialized = false;
     
@@ -102,8 +102,7 @@ public class HomeGirlObj : MonoBehaviour
     readonly int TOUCH_CRITICAL_RANDOM_MAX = 10;
     
     /// <summary>
-    /// Taken from the girl sprite in Initialize; it becomes outdated when ChangeCostume replaces
-    /// the sprite.
+    /// Taken from the girl sprite each time ChangeCostume replaces the sprite.
     /// </summary>
     Animator animator = null;
     
@@ -122,9 +121,8 @@ public class HomeGirlObj : MonoBehaviour
     /// </summary>
     void Start()
     {
-        // 初期化されていない場合は、初期化する。
-        if (!isInitialized)
-            Initialize();
+        // 初期化する。先に ChangeCostume された衣装はそのまま使う。
+        Initialize();
     }
     
     /// <summary>
@@ -132,14 +130,18 @@ public class HomeGirlObj : MonoBehaviour
     /// </summary>
     void Initialize()
     {
-        // 衣装を取得する。
-        costumeId = CostumeMgr.Instance.costumeId;
-        
-        // オプションを取得する。
-        optionId = CostumeMgr.Instance.optionId;
-        
-        // 衣装の更新
-        ChangeCostume(costumeId, optionId);
+        // 衣装がまだ設定されていなければ、取得して更新する。
+        if (!isInitialized)
+        {
+            // 衣装を取得する。
+            costumeId = CostumeMgr.Instance.costumeId;
+            
+            // オプションを取得する。
+            optionId = CostumeMgr.Instance.optionId;
+            
+            // 衣装の更新
+            ChangeCostume(costumeId, optionId);
+        }
 
         // Get Component
         if(!girlSprite) girlSprite = GetComponentInChildren<GirlSprite>();
@@ -163,7 +165,7 @@ public class HomeGirlObj : MonoBehaviour
         // Lifeを初期化
         staminaObj.Initialize();
         
-        // Set here as well as in ChangeCostume so Start does not run this twice.
+        // ChangeCostume has set this already.
         isInitialized = true;
     }
 
@@ -173,8 +175,8 @@ public class HomeGirlObj : MonoBehaviour
     /// <param name="cosId">Cos identifier.</param>
     internal void ChangeCostume(int cosId, int optId = 0)
     {
-        // Can run before Initialize; it also sets isInitialized, so a later Start skips
-        // Initialize.
+        // Can run before Initialize; it also sets isInitialized, so a later Initialize keeps
+        // this costume.
         costumeId = cosId;
         optionId = optId;
         
@@ -186,6 +188,9 @@ public class HomeGirlObj : MonoBehaviour
         
         // ガールのスプライトをロードして登録する。
         girlSprite = GirlSprite.Instantiate(cosId, goGirlRootOld, optId);
+        // 新しいスプライトのAnimatorを使い、タップイベントを登録する。
+        animator = girlSprite.GetComponent<Animator>();
+        girlSprite.SetTapEvent(OnTapOnSprite, OnReleaseOnSprite);
         
         // 今の衣装の待機状態を再生する。
         girlSprite.PlayAnim("Cos" + costumeId.ToString("D2") + "_Idle");
@@ -221,7 +226,7 @@ public class HomeGirlObj : MonoBehaviour
             touchCircles[i] = goTouchCirclesRoot.transform.GetChild(i).GetComponent<HomeTouchCircleObj>();
         }
         
-        // Changing the costume marks the object initialized even if Initialize never ran.
+        // Marks the costume as set, so Initialize does not replace it.
         isInitialized = true;
     }
 
@@ -495,11 +500,10 @@ public class HomeGirlObj : MonoBehaviour
                 PlayTapAnim(null, dp);
         }
         
-        // Passing a fresh enumerator does not stop the running coroutine; the loop ends only when
-        // isDragging is false.
-        StopCoroutine(UpdateDrag());
+        // Stopped and started by name, so a drag loop left from an earlier tap does not run on.
+        StopCoroutine("UpdateDrag");
         isDragging = true;
-        StartCoroutine(UpdateDrag());
+        StartCoroutine("UpdateDrag");
     }
     
     /// <summary>

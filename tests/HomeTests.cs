@@ -228,6 +228,13 @@ public class HomeTests : GameTest
 		Assert.Contains(voices, v => happy.Contains(v));
 		Assert.Contains(voices, v => annoyed.Contains(v));
 		Assert.Equal(chest.animStateName, girl.girlSprite.GetComponent<Animator>().currentState);
+
+		// A costume changed later, as for a story, takes the touches on its new sprite.
+		girl.ChangeCostume(0, 1);
+		EngineHost.Step();
+		chest = girl.girlSprite.transform.parent.GetComponentsInChildren<HomeTouchCircleObj>().First(c => c.name == "Chest");
+		Touch(Body, chest.transform.position);
+		Assert.Equal(chest.animStateName, girl.girlSprite.GetComponent<Animator>().currentState);
 	}
 
 	[Fact]
@@ -301,6 +308,8 @@ public class HomeTests : GameTest
 		Assert.NotNull(EventWindow.instance);
 		Assert.False(footer.gameObject.activeSelf);
 		Assert.Equal(1, girl.girlSprite.costumeId == 0 ? 1 : 0);
+		// The view changed the costume before the girl's start, which still places her hearts.
+		Assert.Equal(Mgr<StaminaMgr>().staminaNumMax, Hearts.Count(h => h.gameObject.activeSelf));
 		PlayEvent();
 		Assert.Equal("PreviewHome", Application.loadedLevelName);
 		Assert.True(Mgr<TutorialMgr>().IsFinished(TutorialMgr.eFlags.HomePrologue));
