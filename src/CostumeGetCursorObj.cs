@@ -50,6 +50,8 @@ public class CostumeGetCursorObj : MonoBehaviour
 		}
 
 
+		// Counts the frames since the last drag.
+		stopCnt++;
 		// stopCnt is clamped to stopCntMax so the fade value stays between 0 and 1.
 		if(stopCnt > stopCntMax){
 			stopCnt = stopCntMax;
@@ -60,7 +62,7 @@ public class CostumeGetCursorObj : MonoBehaviour
 		alpha = (1f-alpha)*(1f-alpha)*(1f-alpha)*(1f-alpha)*(1f-alpha)*(1f-alpha)*(1f-alpha)*(1f-alpha);
 		alpha = (1f-alpha);
 		alpha *= 0.7f;
-		holePink.GetComponent<AnimatedAlpha>().alpha = 0f;
+		holePink.GetComponent<AnimatedAlpha>().alpha = alpha;
 	}
 
 	public void OnDrag(Vector2 delta){

@@ -283,6 +283,7 @@ public class CostumeGetMain : MonoBehaviour
     buttonShare.gameObject.SetActive(true);
     buttonPause.isEnabled = true;
     buttonShare.isEnabled = true;
+    proc = eProc.PeepHoleInput;
   }
 
   //! 穴開け演出後にコールされます。 */
@@ -448,6 +449,8 @@ public class CostumeGetMain : MonoBehaviour
     SoundDriver.PlaySe(SoundData.SeLabel.Decide, true);
     Debug.Log("シェアボタン");
 
+    // 前のスクリーンショットを消す。
+    File.Delete(PopupWindow.GetScreenshotPath());
     // スクリーンショットをとる。
     Application.CaptureScreenshot("screenshot.png");
     // The screenshot is written a frame later, so this path may not exist yet; OpenTwitterWindow

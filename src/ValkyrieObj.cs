@@ -129,6 +129,8 @@ public class ValkyrieObj : MonoBehaviour
 			float scaleCancel = 1.0f / this.valkyrieScale;
 			if(sprHoleCursor)
 			{
+				// 開けた穴の数
+				openedNum = costumeData.holeNum;
 				for(int i=0; i<openedNum; i++)
 				{
 					// Hole objects are pooled and created only when the pool is shorter than

@@ -193,6 +193,13 @@ public class ChallengeTests : GameTest
 		Played();
 		Challenge(1);
 		Start();
+		// A drag shows the pink hole, which fades out once the drag stops.
+		AnimatedAlpha pink = cursor.transform.Find("Pink").GetComponent<AnimatedAlpha>();
+		UICamera.Drag(cursor.gameObject, new Vector2(5, 0));
+		EngineHost.Step();
+		Assert.InRange(pink.alpha, 0.6f, 0.7f);
+		EngineHost.Step(30);
+		Assert.Equal(0f, pink.alpha);
 		Vector3 tap = new Vector3(-80, 150, 0);
 		UICamera.Press(girlParent.transform.Find("Sprite_Cos01(Clone)/Body").gameObject, true, tap);
 		EngineHost.Step(10);
@@ -315,6 +322,10 @@ public class ChallengeTests : GameTest
 		Assert.True(EngineHost.StepUntil(() => timer.enabled, 600));
 		EngineHost.Step(31);
 		Assert.NotEqual(shown, Clock);
+		// The buttons rest while the next hole opens.
+		OpenAt(Spot(1), 1);
+		Assert.False(pause.isEnabled || share.isEnabled);
+		EngineHost.Step(20);
 
 		UICamera.Click(pause.gameObject);
 		Await(PopupWindow.eType.Pause);
