@@ -139,8 +139,8 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
 					}
 				}
 			}
-			// The cloud purchase count is set to the requested total.
-			GameMgr.appCCloud.Purchase.SetItemCount ("meltatec_dokicos_luck", value);
+			// The cloud purchase count is set to the resulting total.
+			GameMgr.appCCloud.Purchase.SetItemCount ("meltatec_dokicos_luck", luckNum);
 			Debug.Log ("luckNum(f,b) = " + luckNum +"(" + m_luckNumFree + "+" + m_luckNumBought + ")");
 		}
 	}
@@ -275,9 +275,9 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
 	/// タップしたときのDPプラスレベルが上がる
 	/// </summary>
 	internal bool TapDpPlusLevelUp() {
-		// The cost is read from the current level's row before the level increments, and the level
-		// is clamped to DP_PLUS_MAX after paying.
-		if (dpPlus < idxResTapDpPlus.Length) {
+		// The cost is read from the current level's row before the level increments; a level at
+		// DP_PLUS_MAX or past the master's rows neither pays nor rises.
+		if (dpPlus < idxResTapDpPlus.Length && dpPlus < DP_PLUS_MAX) {
 			if (dpNum >= idxResTapDpPlus [dpPlus].lvupCost) {
 				dpNum -= idxResTapDpPlus [dpPlus].lvupCost;
 				dpPlus++;

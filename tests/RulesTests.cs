@@ -124,6 +124,9 @@ public class RulesTests : GameTest
 		Assert.Equal(StatusMgr.DP_NUM_MAX, Status.dpNum);
 		for (int i = 0; i < 8; i++) Status.TapDpPlusLevelUp();
 		Assert.Equal(StatusMgr.DP_PLUS_MAX, Status.dpPlus);
+		int dp = Status.dpNum;
+		Assert.False(Status.TapDpPlusLevelUp());
+		Assert.Equal(dp, Status.dpNum);
 	}
 
 	[Fact]
