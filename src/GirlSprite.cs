@@ -93,7 +93,7 @@ public class GirlSprite : MonoBehaviour {
 
         // Explicit heart-pop areas win; if none are assigned, every sprite part's collider is
         // used.
-        if (goHeartPopAreas != null) {
+        if (goHeartPopAreas != null && goHeartPopAreas.Length > 0) {
             colHeartPopAreas = new Collider[goHeartPopAreas.Length];
             for (int i = 0; i < colHeartPopAreas.Length; i++) {
                 colHeartPopAreas[i] = goHeartPopAreas[i].collider;

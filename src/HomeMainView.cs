@@ -328,7 +328,7 @@ public class HomeMainView : MonoBehaviour {
 			// OnFinishedFeverMode is called back when the fever time runs out.
 			feverGauge.Initialize(SingletonMonoBehaviour<CostumeMgr>.Instance.feverLimitTime, OnFinishedFeverMode);
 			
-			if (SingletonMonoBehaviour<BgmPlayer>.Instance.IsPlaying("bgm_01")) {
+			if (!SingletonMonoBehaviour<BgmPlayer>.Instance.IsPlaying("bgm_01")) {
 				SingletonMonoBehaviour<BgmPlayer>.Instance.Play("bgm_01");
 			}
 			

@@ -90,6 +90,8 @@ public class HomeStaminaObj : MonoBehaviour {
 	public void OnClickSupplyButton() {
 		// The screenshot is written asynchronously, so OpenSupplyWindow waits for the file to
 		// exist before opening the share option.
+		// An earlier file would pass that wait at once, so it is deleted first.
+		System.IO.File.Delete(PopupWindow.GetScreenshotPath());
 		Application.CaptureScreenshot("screenshot.png");
         Debug.Log("screenshot is caputured.");
         StartCoroutine(OpenSupplyWindow());

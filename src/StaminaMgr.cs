@@ -599,6 +599,7 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
             SingletonMonoBehaviour<StatusMgr>.Instance.AddDp(val);
             // 収穫して枯らす
             heartDatas[id].isActive = false;
+            heartDatas[id].isMax = false;
             // MaxValue marks the slot as unborn, so its time-based value reads 0.
             heartDatas[id].birthDate = DateTime.MaxValue;
             lastTouchDate = DateTime.UtcNow;
