@@ -139,8 +139,8 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
 					}
 				}
 			}
-			// The cloud purchase count is set to the resulting total.
-			GameMgr.appCCloud.Purchase.SetItemCount ("meltatec_dokicos_luck", luckNum);
+			// The cloud purchase count is set to the requested total.
+			GameMgr.appCCloud.Purchase.SetItemCount ("meltatec_dokicos_luck", value);
 			Debug.Log ("luckNum(f,b) = " + luckNum +"(" + m_luckNumFree + "+" + m_luckNumBought + ")");
 		}
 	}
