@@ -94,7 +94,7 @@ public class OtherMobileChangeWindow : MonoBehaviour
 		if ( user == null ) {
 			
 			Debug.Log("login error");
-			PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップの保存に失敗しました。\n\n通信環境の良い所で\nもう一度お試しください。" );
+			OnFailedSave();
 			return;
 			
 		}
@@ -111,7 +111,7 @@ public class OtherMobileChangeWindow : MonoBehaviour
 					
 				if (e != null) {
 					Debug.LogError("Failed to save" + e.ToString());
-					PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップの保存に失敗しました。\n\n通信環境の良い所で\nもう一度お試しください。" );
+					OnFailedSave();
 					return;
 				}
 				
@@ -132,6 +132,12 @@ public class OtherMobileChangeWindow : MonoBehaviour
 						
 				MELTATECUnityPlugins.trackEvent("機種変更", "保存", string.Empty);
 			});
+	}
+
+	// 保存に失敗したら
+	void OnFailedSave()
+	{
+		PopupWindow.Instantiate( PopupWindow.eType.Simple, null ).InitializeSimple( "Window00_Text16", "バックアップの保存に失敗しました。\n\n通信環境の良い所で\nもう一度お試しください。" );
 	}
 
 	// バックアップ用入力ポタン
