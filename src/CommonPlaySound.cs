@@ -13,16 +13,16 @@ public class CommonPlaySound : MonoBehaviour {
 
 	public void PlaySeOk() {
 		// 決定音
-		SoundDriver.PlaySe(0, true);
+		SoundDriver.PlaySe((int)IdxRes_SoundData.eID.ButtonOk, true);
 	}
 	
 	public void PlaySeCancel() {
 		// キャンセル音（閉じるボタン）
-		SoundDriver.PlaySe(1, true);
+		SoundDriver.PlaySe((int)IdxRes_SoundData.eID.ButtonCancel, true);
 	}
 	
 	public void PlaySeSelect() {
 		// 決定音（ボタン）
-		SoundDriver.PlaySe(2, true);
+		SoundDriver.PlaySe((int)IdxRes_SoundData.eID.ButtonSelect, true);
 	}
 }
