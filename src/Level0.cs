@@ -31,10 +31,9 @@ public class Level0 : MonoBehaviour
 		SoundDriver.LoadAudioClip("IdxRes_SoundData");
 		// Voice id starts at 4; once the Ending tutorial is finished it picks 4, 5 or 6 at random
 		// (Range max is exclusive).
-		int id = 4;
+		int id = (int)IdxResCS.IdxRes_SoundData.eID.TitleCall00;
 		if(SingletonMonoBehaviour<TutorialMgr>.Instance.IsFinished(TutorialMgr.eFlags.Ending)){
-			int r = UnityEngine.Random.Range(0,3);
-			id += r;	
+			id += UnityEngine.Random.Range(0,3);
 		}
 		SoundDriver.PlayVoice(id);
 		proc = eProc.WaitVoice;
