@@ -113,8 +113,8 @@ public class HomeStaminaObj : MonoBehaviour {
 			// the tutorial is finished, opens the supply window.
 			windowTutorial.onFinishedClose = OnClickSupplyButton;
 		} else {
-			PopupWindow windowTutorial = PopupWindow.Instantiate(PopupWindow.eType.BuyStaminaSupply, null);
-			windowTutorial.InitializeStaminaSupply(OnClickSupplyYesNo, OnFinishedShare);
+			PopupWindow windowSupply = PopupWindow.Instantiate(PopupWindow.eType.BuyStaminaSupply, null);
+			windowSupply.InitializeStaminaSupply(OnClickSupplyYesNo, OnFinishedShare);
             
             // ラック補給矢印を消す
             TutorialArrowObj arrow = buttonSupply.GetComponentInChildren<TutorialArrowObj>();
@@ -136,7 +136,7 @@ public class HomeStaminaObj : MonoBehaviour {
                 MELTATECUnityPlugins.trackEvent("ラック購入", "ホーム", "ショップへ表示");
 			} else {
 				// 補給成功
-				SoundDriver.PlayVoice(15);
+				SoundDriver.PlayVoice((int)IdxResCS.IdxRes_SoundMenu.eID.voSuply);
 				HomeStatusDisp.instance.ManualUpdate();
 				dokidokiHeartList.Initialize();
 				ManualUpdate();
@@ -149,7 +149,7 @@ public class HomeStaminaObj : MonoBehaviour {
 
 	public void OnFinishedShare() {
 		Debug.Log("ツイート成功処理");
-		SoundDriver.PlayVoice(15);
+		SoundDriver.PlayVoice((int)IdxResCS.IdxRes_SoundMenu.eID.voSuply);
 		SingletonMonoBehaviour<StaminaMgr>.Instance.FullSupplyByTwitter();
 		HomeStatusDisp.instance.ManualUpdate();
 		dokidokiHeartList.Initialize();
