@@ -50,17 +50,16 @@ public class HomeMainView : MonoBehaviour {
 		if (!uiPanel) uiPanel = transform.root.GetComponent<UIPanel>();
 		
 		bool isEventWindow = false;
-		bool isStartScreenShot = false;
+		bool isStartFever = false;
 		// A pending fever trigger skips story events entirely. Fever itself starts further down
 		// only if no tutorial window is pending.
 		if (SingletonMonoBehaviour<StaminaMgr>.Instance.isFeverTrigger) {
 			// フィーバーモード強制スタート
-			isStartScreenShot = true;
+			isStartFever = true;
 		} else {
 			TutorialMgr.eFlags eventFlag = SingletonMonoBehaviour<TutorialMgr>.Instance.GetStartableStoryEvent();
-			// Zero is the enum's zero value. It selects the prologue, which plays with no BGM on a
-			// daytime background.
-			if (eventFlag == 0) {
+			// HomePrologue selects the prologue, which plays with no BGM on a daytime background.
+			if (eventFlag == TutorialMgr.eFlags.HomePrologue) {
 				// プロローグ
 				nextBgm = string.Empty;
 					
@@ -105,7 +104,7 @@ public class HomeMainView : MonoBehaviour {
 				
 				// フィーバー導入
 				if (feverGauge) {
-					if (isStartScreenShot) {
+					if (isStartFever) {
 						StartFeverMode();
 						nextBgm = "bgm_01";
 					} else {
@@ -126,7 +125,7 @@ public class HomeMainView : MonoBehaviour {
 			}
 			
 			// すたみな速度Lvアップ
-			if (!isEventWindow && !isStartScreenShot && tutorialState == TutorialMgr.eFlags.Null && SingletonMonoBehaviour<StaminaMgr>.Instance.IsStaminaSpeedLvUp()) {
+			if (!isEventWindow && !isStartFever && tutorialState == TutorialMgr.eFlags.Null && SingletonMonoBehaviour<StaminaMgr>.Instance.IsStaminaSpeedLvUp()) {
 				// すたみな速度Lvアップ
 				SingletonMonoBehaviour<StaminaMgr>.Instance.StaminaSpeedLvUp();
 				// This popup appears only on a plain visit. Fever start and tutorials hold it
@@ -300,8 +299,7 @@ public class HomeMainView : MonoBehaviour {
 		// ガールイベント終了
 		if (SingletonMonoBehaviour<TutorialMgr>.Instance.GetStartableStoryEvent() == TutorialMgr.eFlags.Ending) {
 			girlObj.ChangeCostume(0,0);
-			EventWindow eventWindow = null;
-			eventWindow = EventWindow.Instantiate(EventWindow.ePlayScene.Home, uiPanel);
+			EventWindow eventWindow = EventWindow.Instantiate(EventWindow.ePlayScene.Home, uiPanel);
 			eventWindow.InitializeHomeEnding();
 			eventWindow.onFinishedEvent = OnFinishedEventEnding;
 			
@@ -337,7 +335,7 @@ public class HomeMainView : MonoBehaviour {
 	}
 
 	public void OnClickReview() {	// UIButtonのOnClick
-		SoundDriver.PlaySe(0, true);
+		SoundDriver.PlaySe((int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk, true);
 		
 		// Androidならアプリページを開く
 		EtceteraAndroid.openReviewPageInPlayStore(false);
@@ -352,7 +350,7 @@ public class HomeMainView : MonoBehaviour {
 
 	public void OnClickOsusume() {	// UIButtonのOnClick
 		if (KiiDataMgr.kiiData.ad_wall) {
-			SoundDriver.PlaySe(0, true);
+			SoundDriver.PlaySe((int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk, true);
 			
 			GameFeatCall.GameFeatWallOpen_static();
 		}
@@ -364,30 +362,30 @@ public class HomeMainView : MonoBehaviour {
 		}
 		
 		// Absence is measured in UTC, but the greeting hour uses the device's local clock.
-		TimeSpan touchDate = DateTime.UtcNow - SingletonMonoBehaviour<StaminaMgr>.Instance.lastTouchDate;
+		TimeSpan sinceLastTouch = DateTime.UtcNow - SingletonMonoBehaviour<StaminaMgr>.Instance.lastTouchDate;
 		
-		int voiceId = 9;
+		int voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingMorning;
 		// TimeSpan.Days counts whole days. An absence of 2 days and 23 hours gives 2, so the
 		// greeting still goes by the hour.
-		if (touchDate.Days >= 3) {
+		if (sinceLastTouch.Days >= 3) {
 			// おかえりなさい お兄ちゃん
-			voiceId = 13;
+			voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingAfteralongtime;
 		} else {
 			int hour = System.DateTime.Now.Hour;
 			// Hours 0 to 4 use voice 12 and hours 18 to 23 use voice 11; both are evening
 			// greetings.
 			if (hour < 5) {
 				// こんばんわ
-				voiceId = 12;
+				voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingMidnight;
 			} else if (hour < 11) {
 				// おはよう
-				voiceId = 9;
+				voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingMorning;
 			} else if (hour < 18) {
 				// こんにちわ
-				voiceId = 10;
+				voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingDaytime;
 			} else {
 				// こんばんわ
-				voiceId = 11;
+				voiceId = (int)IdxResCS.IdxRes_SoundMenu.eID.voGreetingNight;
 			}
 		}
 		SoundDriver.PlayVoice(voiceId);
