@@ -341,7 +341,7 @@ public class CostumeGetMain : MonoBehaviour
   //! 白フェードイン終了後にコールされます。
   void OnFinishedCosGetAnimFadeIn() {
     SoundDriver.PlayVoice(SoundData.VoiceLabel.Cossytoku); // おめでとう
-    SingletonMonoBehaviour<SSEffectMgr>.Instance.Play((SSEffectMgr.eEffectId) (SingletonMonoBehaviour<StaminaMgr>.Instance.isFeverModeHard?SSEffectMgr.eEffectId.CosMaster2:SSEffectMgr.eEffectId.CosMaster1),1);
+    SingletonMonoBehaviour<SSEffectMgr>.Instance.Play(SingletonMonoBehaviour<StaminaMgr>.Instance.isFeverModeHard?SSEffectMgr.eEffectId.CosMaster2:SSEffectMgr.eEffectId.CosMaster1,1);
     proc = eProc.WaitCosGetAnim;
   }
   //! バックボタンクリック
@@ -389,8 +389,6 @@ public class CostumeGetMain : MonoBehaviour
     statusDisp.gameObject.SetActive(false);
   }
   public void OnSelectedButtonHint() {
-    var button = UIButton.current;
-
     SoundDriver.PlaySe(SoundData.SeLabel.Decide, true);
 
     // ラックがたりているか
@@ -469,8 +467,7 @@ public class CostumeGetMain : MonoBehaviour
 
   public void OnClickShareButtonAnimFinished() {
     Debug.Log("Twitter login ");
-    SendTwitter sendT = SendTwitter.instance;
-    bool result = sendT.login();
+    bool result = SendTwitter.instance.login();
 
     if (result) {
       StartCoroutine(OpenTwitterWindow());
