@@ -118,7 +118,7 @@ public class OtherStoryView : MonoBehaviour
 			{
 				// OP・ED・各おしゃれ服だけ
 				for(int i = 0, length = 9; i < length; i++ ) {
-					TutorialMgr.eFlags flag = (TutorialMgr.eFlags)( 0 + i );
+					TutorialMgr.eFlags flag = (TutorialMgr.eFlags)( (int)TutorialMgr.eFlags.EventTop + i );
 					if( SingletonMonoBehaviour<TutorialMgr>.Instance.IsFinished( flag ) ) {
 						tutorialFlags.Add( flag );
 					}
@@ -127,7 +127,7 @@ public class OtherStoryView : MonoBehaviour
 			else
 			{
 				for(int i = 0, length = 10; i < length; i++ ) {
-					TutorialMgr.eFlags flag = (TutorialMgr.eFlags)( 9 + i );
+					TutorialMgr.eFlags flag = (TutorialMgr.eFlags)( (int)TutorialMgr.eFlags.TutorialTop + i );
 					if( SingletonMonoBehaviour<TutorialMgr>.Instance.IsFinished( flag ) ) {
 						tutorialFlags.Add( flag );
 					}
@@ -154,7 +154,7 @@ public class OtherStoryView : MonoBehaviour
 					}
 					else
 					{
-						int idx	= (int)tutorialFlags[ i ] - 9 + 1;
+						int idx	= (int)tutorialFlags[ i ] - (int)TutorialMgr.eFlags.TutorialTop + 1;
 						spriteName = "Button06_Tutorial" + idx;
 					}
 
@@ -183,8 +183,7 @@ public class OtherStoryView : MonoBehaviour
 	/// </summary>
 	public void OnClickButton()
 	{
-		UIPlayAnimation plAnim = UIPlayAnimation.current;
-		UIButton uiButton = plAnim.GetComponent<UIButton>();
+		UIButton uiButton = UIPlayAnimation.current.GetComponent<UIButton>();
 
 		for(int i = 0; i < buttons.Count; i++ ){
 			if( uiButton == buttons[i] ) {
@@ -229,10 +228,8 @@ public class OtherStoryView : MonoBehaviour
 		}
 		else
 		{
-			PopupWindow popup = null;
-
-			popup = PopupWindow.Instantiate( PopupWindow.eType.Tutorial, uiPanel );
-			popup.InitializeTutorial( (TutorialMgr.eFlags)flag );
+			PopupWindow popup = PopupWindow.Instantiate( PopupWindow.eType.Tutorial, uiPanel );
+			popup.InitializeTutorial( flag );
 		}
 	}
 	
