@@ -13,8 +13,7 @@ public class SoundTest : MonoBehaviour
 
 	void Start()
 	{
-		string	text	= "Voice : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeVoice + " Se : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeSe + " Bgm : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeBgm;
-		uiLabelUserSettings.text	= text;
+		uiLabelUserSettings.text	= "Voice : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeVoice + " Se : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeSe + " Bgm : " + SingletonMonoBehaviour<SoundMgr>.Instance.volumeBgm;
 
 		OnClickChangeList();
 
@@ -66,11 +65,11 @@ public class SoundTest : MonoBehaviour
 
 	void ChangeSound( int id )
 	{
-		string	__text	= "ID : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].id + "\n";
-		__text	+= "FileName : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].audio + "\n";
-		__text	+= "volume : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].volume + "\n";
+		string	text	= "ID : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].id + "\n";
+		text	+= "FileName : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].audio + "\n";
+		text	+= "volume : " + SingletonMonoBehaviour<SoundDriver>.Instance.idxRes[ soundId ][ 0 ].volume + "\n";
 
-		uiLabelSoundData.text	= __text;
+		uiLabelSoundData.text	= text;
 	}
 
 	public void OnClickPlaySe()
