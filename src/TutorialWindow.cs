@@ -123,8 +123,7 @@ public class TutorialWindow : MonoBehaviour {
         if( !SingletonMonoBehaviour<TutorialMgr>.Instance.IsFinished(tutorialId) ) {
 
 			// 未完了のチュートリアルの時は終了処理
-            TutorialMgr.eFlags current_id = tutorialId;
-            switch ( current_id ) {
+            switch ( tutorialId ) {
                 case TutorialMgr.eFlags.HomeLuck://最後のチュートリアルを閉じるタイミングで報酬を与える
                 {
                     // * ガチャ運追加報酬ポップアップ
@@ -140,7 +139,7 @@ public class TutorialWindow : MonoBehaviour {
                     popupWindow.onFinishedClose = null;
                     HomeStatusDisp.instance.ManualUpdate();
                 } break;
-            }//switch( current_id )
+            }//switch( tutorialId )
 
             SingletonMonoBehaviour<TutorialMgr>.Instance.SetFlag(tutorialId);
 
