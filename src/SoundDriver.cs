@@ -236,7 +236,7 @@ public class SoundDriver : SingletonMonoBehaviour<SoundDriver>
 			// Several ids may share one audio file, and each file is loaded once.
 			if (!audioClips.ContainsKey(audio))
 			{
-				AudioClip clip 		= Resources.Load(string.Empty + audio, typeof(AudioClip)) as AudioClip;
+				AudioClip clip 		= Resources.Load(audio, typeof(AudioClip)) as AudioClip;
 				audioClips[audio] 	= clip;
 			}
 		}
