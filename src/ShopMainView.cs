@@ -122,7 +122,7 @@ public class ShopMainView : MonoBehaviour
 	public void OnClickOsusume()
 	{
 		if (KiiDataMgr.kiiData.ad_wall) {
-			SoundDriver.PlaySe( 0, true );
+			SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk, true );
 			GameMgr.appCCloud.Ad.OpenAdView();
 		}
 	}
