@@ -75,8 +75,8 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr>
 			EtceteraAndroid.cancelAllNotifications();
 
 			//ユーザ認証
-			string ID = System.Convert.ToString(PlayerPrefs.GetString ("Kii_UserName"));
-			string PASS = System.Convert.ToString(PlayerPrefs.GetString ("Kii_Password"));
+			string ID = PlayerPrefs.GetString ("Kii_UserName");
+			string PASS = PlayerPrefs.GetString ("Kii_Password");
 			Debug.Log("CheckUser : " + ID);
 			
 			// A new user is registered only when no credentials are stored and the prologue is
@@ -114,17 +114,16 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr>
 
 		string timeFormat = "yyyy/MM/dd HH:mm:ss";
 		//最終更新時間を加算する
-		System.DateTime DRDate = lastDate.Length == 0 ? System.DateTime.MinValue : System.DateTime.ParseExact(lastDate, timeFormat, null);
-		DRDate = DRDate.AddHours(0.3);
+		System.DateTime nextFetchDate = lastDate.Length == 0 ? System.DateTime.MinValue : System.DateTime.ParseExact(lastDate, timeFormat, null);
+		nextFetchDate = nextFetchDate.AddHours(0.3);
 
 		System.DateTime date = System.DateTime.Now;
 
-		if (lastDate.Length == 0 || DRDate < date) {
-			Debug.Log("Kii再取得 " + DRDate + "   time = " + date);
+		if (lastDate.Length == 0 || nextFetchDate < date) {
+			Debug.Log("Kii再取得 " + nextFetchDate + "   time = " + date);
 			PlayerPrefs.SetString ("LastDate", date.ToString("yyyy/MM/dd HH:mm:ss"));
 			
-			KiiCloudCall instance = KiiCloudCall.instance;
-			instance.getKiiGameData ();
+			KiiCloudCall.instance.getKiiGameData ();
 		}
 	}
 
