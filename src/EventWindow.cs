@@ -94,7 +94,7 @@ public class EventWindow : MonoBehaviour
 	/// <summary>
 	/// ボタンに触れた時のディレクトを通知
 	/// </summary>
-	public delegate void OnClickYesNoDialog( bool isBought );
+	public delegate void OnClickYesNoDialog( bool isYes );
 	public OnClickYesNoDialog onClickYesNoDialog;
 	
 	/// <summary>
@@ -170,8 +170,7 @@ public class EventWindow : MonoBehaviour
 			var uiRoot = GameObject.FindObjectOfType<UIRoot>();
 			parentPanel = uiRoot.GetComponent<UIPanel>();
 		}
-		string path = "EventWindow";
-		GameObject go = NGUITools.AddChild (parentPanel.gameObject, Resources.Load<GameObject>(path));
+		GameObject go = NGUITools.AddChild (parentPanel.gameObject, Resources.Load<GameObject>("EventWindow"));
 		// Placed at z -500 and moved to the PopupWindow layer, so it renders and takes input in
 		// front of the menu.
 		go.transform.localPosition = new Vector3(0,0,-500);
@@ -239,8 +238,7 @@ public class EventWindow : MonoBehaviour
 				
 				// plain
 				if (idxResCut.bg == "plain") {
-					var sprite = goBlackMask.GetComponent<UISprite>();
-					sprite.color = Color.white;
+					goBlackMask.GetComponent<UISprite>().color = Color.white;
 					labelMessage.color = Color.black;
 				} else {
 					goBlackMask.GetComponent<UISprite>().color = Color.black;
@@ -493,11 +491,11 @@ public class EventWindow : MonoBehaviour
 			
 			// SE
 			if (eventType == eEventType.Ending)
-				SoundDriver.PlaySe(7, true);
+				SoundDriver.PlaySe((int)IdxResCS.IdxRes_SoundMenu.eID.seEventWhiteOut, true);
 			else
-				SoundDriver.PlaySe(0, true);
+				SoundDriver.PlaySe(SoundMgr.eSE.Button);
 		} else {
-			SoundDriver.PlaySe(0, true);
+			SoundDriver.PlaySe(SoundMgr.eSE.Button);
 			InitializeCut(cutId + idxResCut.nextYes);
 		}
 	}
@@ -575,7 +573,7 @@ public class EventWindow : MonoBehaviour
 				}
 				
 				// フェードイン
-				float rate = (float)(timeCnt/TIME_AUTO_MESSAGE);
+				float rate = timeCnt/TIME_AUTO_MESSAGE;
 				rate = Mathf.Clamp01(rate);
 				int num = (int)Mathf.Lerp(0, 0xff, rate);
 				string alpha = "[ffffff" + num.ToString("x2") + "]";
@@ -626,7 +624,7 @@ public class EventWindow : MonoBehaviour
 				else {
 					// タップで演出を進める
 					isTapWait = false;
-					SoundDriver.PlaySe(0);
+					SoundDriver.PlaySe(SoundMgr.eSE.Button);
 					goIconTap.SetActive( false );
 					labelMessage.maxLineCount += 1;
 					timeCnt = 0.0f;
@@ -646,7 +644,7 @@ public class EventWindow : MonoBehaviour
 				if ( labelMessage.maxLineCount < lineMax ) {
 					// パパパ文字演出にすっ飛ばす
 					isTapWait = false;
-					SoundDriver.PlaySe(0);
+					SoundDriver.PlaySe(SoundMgr.eSE.Button);
 					goIconTap.SetActive( false );
 					labelMessage.maxLineCount += 1;
 					timeCnt = 0.0f;
@@ -663,7 +661,7 @@ public class EventWindow : MonoBehaviour
 			// Branch offsets are relative to the current cut; for example at cut 4 with nextNo 2
 			// the next cut is 6.
 			currentId += idxResEvent[cutId].nextYes;
-			SoundDriver.PlaySe(0);
+			SoundDriver.PlaySe(SoundMgr.eSE.Button);
 			
 			// Registration for this yes
 			if ( playScene == ePlayScene.Home ) {
