@@ -247,7 +247,7 @@ public class GirlSprite : MonoBehaviour {
     /// </summary>
     internal TweenColor MaskFadeOut(TweenColor tcSrc, Shader maskShader) {
         TweenColor tc = sprMask.gameObject.AddComponent<TweenColor>();
-        AnimatedColor ac = tc.gameObject.AddComponent<AnimatedColor>();
+        tc.gameObject.AddComponent<AnimatedColor>();
         tc.from = tcSrc.from;
         tc.to = tcSrc.to;
         tc.animationCurve = tcSrc.animationCurve;
