@@ -18,7 +18,6 @@ public class CostumeGetStageData : MonoBehaviour
     // Loads a prefab named "StageData" plus the two-digit id, for example StageData03; a missing
     // prefab leaves nothing to add.
     var go = NGUITools.AddChild(parent.gameObject, Resources.Load("StageData" + costumeId.ToString("D2")) as GameObject);
-    CostumeGetStageData script = go.GetComponent<CostumeGetStageData>();
-    return script;
+    return go.GetComponent<CostumeGetStageData>();
   }
 }

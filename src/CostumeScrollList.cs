@@ -190,8 +190,7 @@ public class CostumeScrollList : MonoBehaviour
 			// the two popups never overlap.
 			if(StatusMgr.Instance.luckNum < price){
 				//ショップに飛んでもらう
-				PopupWindow popup = PopupWindow.instance;
-				popup.onFinishedClose = ()=>{
+				PopupWindow.instance.onFinishedClose = ()=>{
 					PopupWindow popup2 = PopupWindow.Instantiate(PopupWindow.eType.GotoShop);
 					popup2.InitializeGotoShop(
 						(bool _isYes)=>{	
