@@ -15,8 +15,8 @@ public class KiiCloudData_Debug : MonoBehaviour {
 	// Use this for initialization
 	void Start () {	
 		//テキスト
-		GameObject gameObject = GameObject.Find("Launcher/UI Root/Contents/Input/Label").gameObject;
-		UILabel textSave = gameObject.transform.GetComponent<UILabel>();
+		GameObject goLabel = GameObject.Find("Launcher/UI Root/Contents/Input/Label").gameObject;
+		UILabel textSave = goLabel.transform.GetComponent<UILabel>();
 		
 		//バージョン再表示
 		if(KiiDataMgr.kiiData.version.Length != 0){
@@ -75,8 +75,7 @@ public class KiiCloudData_Debug : MonoBehaviour {
 
 		obj.SaveAllFields (true, delegate(KiiObject savedObj, Exception e) {
 			if (e != null) {
-				string errorString = "Execution failed : " + e.ToString();
-				Debug.Log( errorString );
+				Debug.Log( "Execution failed : " + e.ToString() );
 				return;
 			}
 

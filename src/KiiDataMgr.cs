@@ -80,9 +80,7 @@ public class KiiDataMgr : SingletonMonoBehaviour<KiiDataMgr> {
 			obj.Refresh(
 				(KiiObject refreshedObj, Exception e)=>{
 					if (e != null) {
-				string msg = "Data Get Execution failed : " + 
-					e.ToString();
-				Debug.Log(msg);
+				Debug.Log("Data Get Execution failed : " + e.ToString());
 			} else {
 
 				// Reads from obj, which is the same object that was refreshed.
