@@ -84,7 +84,7 @@ public class CostumeGetSnapshotList : MonoBehaviour
         // hint.
         if (sprites[i].transform.childCount == 0) {
           // 発見エフェクト
-          GameObject go = NGUITools.AddChild(sprites[i].gameObject, prefabHakken);
+          NGUITools.AddChild(sprites[i].gameObject, prefabHakken);
         }
       }
     }
