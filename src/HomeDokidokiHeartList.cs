@@ -32,8 +32,7 @@ public class HomeDokidokiHeartList : MonoBehaviour
 			// The template is switched on only while it is cloned, so the copies start active.
 			prefabDokidokiHeart.gameObject.SetActive(true);
 
-			int count = StaminaMgr.Instance.staminaNumMax;
-			heartObjs = new HomeDokidokiHeartObj[count];
+			heartObjs = new HomeDokidokiHeartObj[StaminaMgr.Instance.staminaNumMax];
 			for(int i=0; i<heartObjs.Length; i++){
 				GameObject go = NGUITools.AddChild(gameObject, prefabDokidokiHeart);
 				heartObjs[i] = go.GetComponent<HomeDokidokiHeartObj>();
