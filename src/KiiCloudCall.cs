@@ -148,8 +148,7 @@ public class KiiCloudCall : KiiInitializeBehaviour
 		{
 			random.GetBytes (buffer);
 			int index = (int)(BitConverter.ToUInt32 (buffer, 0) % (uint)passwordChars.Length);
-			char ch = passwordChars [index];
-			builder.Append (ch);
+			builder.Append (passwordChars [index]);
 		}
 		return builder.ToString ();
 	}
@@ -167,9 +166,7 @@ public class KiiCloudCall : KiiInitializeBehaviour
 			
 			Debug.Log ("Login!!!");
 			
-			string Kii_Access = KiiUser.AccessToken;
-			
-			PlayerPrefs.SetString("Kii_AccessToken",Kii_Access);
+			PlayerPrefs.SetString("Kii_AccessToken",KiiUser.AccessToken);
 			PlayerPrefs.Save();
 			
 			getKiiGameData ();
