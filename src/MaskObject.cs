@@ -29,7 +29,7 @@ public class MaskObject : MonoBehaviour {
             float viewWitdh = ((float)Screen.height * aspect / scale);
             // This is the world width of each side bar; on a screen wider than 16:9 it is
             // positive, otherwise negative.
-            float blackarea = ((float)((float)Screen.width / scale - viewWitdh) / 2f);
+            float blackarea = (((float)Screen.width / scale - viewWitdh) / 2f);
             float height = (float)Screen.height / scale;
 
             Color col = new Color(0, 0, 0);
