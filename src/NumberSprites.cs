@@ -96,15 +96,15 @@ public class NumberSprites : MonoBehaviour
 			for(int i = 0; i < sprites.Length; i++){
 				// Offsets the text to the right end, e.g. 5 slots and "123" give -2 for slot 0, so
 				// slots 0 and 1 are hidden.
-				var size = i-(sprites.Length-stringNumber.Length);
-				if(size < 0){
+				var charIndex = i-(sprites.Length-stringNumber.Length);
+				if(charIndex < 0){
 					sprites[i].enabled = false;
 				}else{
 					sprites[i].enabled = true;
-					if(stringNumber[size] == ','){
+					if(stringNumber[charIndex] == ','){
 						sprites[i].spriteName = sprComma;
 					}else{
-						sprites[i].spriteName = baseName + stringNumber[size];
+						sprites[i].spriteName = baseName + stringNumber[charIndex];
 					}
 				}
 			}
