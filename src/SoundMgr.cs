@@ -90,20 +90,20 @@ public class SoundMgr : SingletonMonoBehaviour<SoundMgr>
 	/// <summary>
 	/// Only stores the value; playing sources do not change until SoundDriver is told.
 	/// </summary>
-	internal void SetVolume(eSoundType type, float p) 
+	internal void SetVolume(eSoundType type, float volume) 
 	{
 		switch(type) 
 		{
 		case eSoundType.Voice:
-			volumeVoice = p;
+			volumeVoice = volume;
 			break;
 			
 		case eSoundType.Se:
-			volumeSe = p;
+			volumeSe = volume;
 			break;
 			
 		case eSoundType.Bgm:
-			volumeBgm = p;
+			volumeBgm = volume;
 			break;
 		}
 	}
