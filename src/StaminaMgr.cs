@@ -389,23 +389,23 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
             // 最終ハート供給日時から今までの経過時間
             TimeSpan tsFromLastDate = dtnow - lastSuplyDate;
             // ハートが増加する単位時間に満たない端時間
-            double tmpSeconds;
+            double elapsedSeconds;
             // スタミナハート全部増加時間経過してる場合
             if (tsFromLastDate > TimeSpan.FromSeconds(idxResStaminaSpeedNow.duration * staminaNumMax)) {
                 // 現在時刻から考えて増減の余地があるだけ増減
-                tmpSeconds = idxResStaminaSpeedNow.duration * staminaNumMax;
+                elapsedSeconds = idxResStaminaSpeedNow.duration * staminaNumMax;
             }
             else {
-                tmpSeconds = tsFromLastDate.TotalSeconds;
+                elapsedSeconds = tsFromLastDate.TotalSeconds;
             }
 
             // Catch-up after the app was away. Elapsed time is capped at duration * staminaNumMax,
             // so even a fresh save with lastSuplyDate at DateTime.MinValue gives a bounded count.
             // Example: duration 600, max 5, 2 active and 2000 s elapsed gives cnt 3, filling all 3
             // empty slots. The catch-up uses the normal duration even in fever mode.
-            if (tmpSeconds >= idxResStaminaSpeedNow.duration) {
+            if (elapsedSeconds >= idxResStaminaSpeedNow.duration) {
                 // 最終ハート供給日時から経過した回数分回す
-                int cnt = (int)(tmpSeconds / idxResStaminaSpeedNow.duration);
+                int cnt = (int)(elapsedSeconds / idxResStaminaSpeedNow.duration);
                 // 最大ハート回数を超えてしまったらそこまでにする(これが最大超えなくても今度は最大値制限に)
                 if (cnt + staminaNum > staminaNumMax) {
                     cnt = staminaNumMax - staminaNum;
@@ -557,7 +557,7 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
         // Fills the first inactive slot and returns its index. When full it returns -1 and leaves
         // the timer, lastSuplyDate and the save untouched. In fever mode the heart starts maxed
         // with the fever bonus, whatever isMax says.
-        int sindex = -1;
+        int suppliedIndex = -1;
         if (staminaNum < staminaNumMax) {
             for (int i = 0; i < staminaNumMax; i++) {
                 if (!heartDatas[i].isActive) {
@@ -571,7 +571,7 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
                         heartDatas[i].isMax = isMax;
                         heartDatas[i].dpValue = isMax ? idxResStaminaSpeedNow.dpValueBig : idxResStaminaSpeedNow.dpValueSmall;
                     }
-                    sindex = i;
+                    suppliedIndex = i;
                     break;
                 }
             }
@@ -583,7 +583,7 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
             SaveMgr.Save(false);
         }
 
-        return sindex;
+        return suppliedIndex;
     }
     /// <summary>
     /// ハートを収穫する
