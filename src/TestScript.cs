@@ -84,7 +84,7 @@ public class TestScript : UnityEngine.MonoBehaviour {
     public void OnClickEventComplete()
     {
         // Casts every int from 0 to 99, whether or not eFlags names it.
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < (int)TutorialMgr.eFlags.Max; i++)
         {
             SingletonMonoBehaviour<TutorialMgr>.Instance.SetFlag((TutorialMgr.eFlags)i);
         }
