@@ -54,8 +54,8 @@ public class CostumeGetTimer : MonoBehaviour
     if (m == 0 && s > 0 && s <= 10 && sec.num != s) {
       SoundDriver.PlaySe(SoundData.SeLabel.Countershort,true);
     }
-    min.SetNumber((int)m);
-    sec.SetNumber((int)s);
+    min.SetNumber(m);
+    sec.SetNumber(s);
 
     UnityEngine.Color c = UnityEngine.Color.white;
     if (timeRemed == 0f) {
