@@ -46,11 +46,11 @@ public class CostumeGetWeekPointList : MonoBehaviour
 
 			//難易度毎にある正解穴の数だけ、穴idをランダムに選んで正解穴のidリストに登録する
 			for(int i=0; i<CostumeMgr.Instance.correctNumOfDifficulty[difficulty]; i++){
-				int num = Random.Range(0, pickerList.Count);
-				correctIdArray.Add(pickerList[num]);
+				int pickIndex = Random.Range(0, pickerList.Count);
+				correctIdArray.Add(pickerList[pickIndex]);
 				// Removing the picked id keeps the same hole from being chosen twice within one
 				// difficulty.
-				pickerList.RemoveAt(num);
+				pickerList.RemoveAt(pickIndex);
 			}
 		}
 
@@ -117,12 +117,12 @@ public class CostumeGetWeekPointList : MonoBehaviour
 		
 		CostumeGetWeekpointObj nearest = null;
 		float mostNearest = float.MaxValue;
-		foreach(CostumeGetWeekpointObj i in hitObjs){
-			var distance = i.distance;
+		foreach(CostumeGetWeekpointObj hitObj in hitObjs){
+			var distance = hitObj.distance;
 
 			if(distance < mostNearest){
 				mostNearest = distance;
-				nearest = i;
+				nearest = hitObj;
 			}
 		}
 		
@@ -135,7 +135,6 @@ public class CostumeGetWeekPointList : MonoBehaviour
 	/// </summary>
 	internal CostumeGetWeekpointObj GetNearestPoint(Vector2 circlePos)
 	{
-		CostumeGetWeekpointObj weekpoint = GetHitObj(circlePos, 0);
-		return weekpoint;
+		return GetHitObj(circlePos, 0);
 	}
 }
