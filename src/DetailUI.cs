@@ -14,8 +14,7 @@ public class DetailUI : MonoBehaviour
 	void Start()
 	{
 		MELTATECUnityPlugins.bannerAD_stop();
-		int costumeId = CostumeMgr.Instance.costumeIdAct;
-		valkyrieObj.ChangeCostume(costumeId);
+		valkyrieObj.ChangeCostume(CostumeMgr.Instance.costumeIdAct);
 
 		noTouchTime = 0;
 	}
@@ -32,8 +31,8 @@ public class DetailUI : MonoBehaviour
 		if(UICamera.touchCount > 0){
 			noTouchTime = 0;
 			if(!noTouchObjs[0].activeSelf){
-				foreach(GameObject i in noTouchObjs){
-					i.SetActive(true);
+				foreach(GameObject obj in noTouchObjs){
+					obj.SetActive(true);
 				}
 			}
 		}
@@ -41,8 +40,8 @@ public class DetailUI : MonoBehaviour
 			// RealTime keeps counting even when timeScale is 0.
 			noTouchTime += RealTime.deltaTime;
 			if(noTouchTime > noTouchTimeMax && noTouchObjs[0].activeSelf){
-				foreach(GameObject i in noTouchObjs){
-					i.SetActive(false);
+				foreach(GameObject obj in noTouchObjs){
+					obj.SetActive(false);
 				}
 			}
 		}
