@@ -17,7 +17,7 @@ public class EquipItems : MonoBehaviour
 			InvEquipment eq = GetComponent<InvEquipment>();
 			if (eq == null) eq = gameObject.AddComponent<InvEquipment>();
 			// Random.Range excludes the int maximum, so quality falls in 0 to 11.
-			const int ms = 12;
+			const int qualityLevels = 12;
 
 			for (int i = 0, imax = itemIDs.Length; i < imax; ++i)
 			{
@@ -27,7 +27,7 @@ public class EquipItems : MonoBehaviour
 				if (bs != null)
 				{
 					InvGameItem item = new InvGameItem(id, bs);
-					item.quality = (InvGameItem.Quality)Random.Range(0, ms);
+					item.quality = (InvGameItem.Quality)Random.Range(0, qualityLevels);
 					item.itemLevel = NGUITools.RandomRange(bs.minItemLevel, bs.maxItemLevel);
 					eq.Equip(item);
 				}
