@@ -44,8 +44,7 @@ public class MELTATECUnityPlugins {
 	public static bool GameFeatIconDisp = false;
 	
 	public static void bannerAD_start(){
-		AdfurikunUtility utility = AdfurikunUtility.instance;
-		utility.showBannerAd (0);
+		AdfurikunUtility.instance.showBannerAd (0);
 	}
 
 	/// <summary>
@@ -53,8 +52,7 @@ public class MELTATECUnityPlugins {
 	/// showing the banner.
 	/// </summary>
 	public static void bannerAD_stop(){
-		AdfurikunUtility utility = AdfurikunUtility.instance;
-		utility.hideBannerAd (0);
+		AdfurikunUtility.instance.hideBannerAd (0);
 		GameFeatIconDisp = false;
 	}
 }
