@@ -162,10 +162,10 @@ public class Seq_Load_Main : MonoBehaviour
                 break;
 
             case eProc.Progress:
-                float krl = 0.0f;
+                float totalProgress = 0.0f;
                 foreach (AsyncOperation op in this.aopList)
                 {
-                    krl += op.progress;
+                    totalProgress += op.progress;
                 }
                 // With no operations, the Progress phase finishes at once.
                 if (this.aopList.Count == 0)
@@ -174,8 +174,8 @@ public class Seq_Load_Main : MonoBehaviour
                     break;
                 }
                 // For example, two operations at 0.9 and 0.5 give 70.
-                krl = krl / this.aopList.Count;
-                this.progress = krl * 100.0f;
+                totalProgress = totalProgress / this.aopList.Count;
+                this.progress = totalProgress * 100.0f;
                 // The phase ends only when every operation reports a progress of 1.
                 if (this.progress >= 100)
                 {
@@ -194,10 +194,10 @@ public class Seq_Load_Main : MonoBehaviour
                     break;
 
                 case eProc.Progress:
-                    AudioListener sudio = this.transform.GetComponent<AudioListener>();
-                    if (sudio != null)
+                    AudioListener listener = this.transform.GetComponent<AudioListener>();
+                    if (listener != null)
                     {
-                        GameObject.Destroy(sudio);
+                        GameObject.Destroy(listener);
                     }
                     // ロード中表示を終えるかどうか
                     if (this.displayMode != Seq.eDisplayMode.ManualDisplay)
