@@ -204,10 +204,10 @@ public static class SaveMgr
 				// バックアップ領域にも書き込む
 				if(File.Exists(filePath))
 				{
-					string str = filePath.Replace(FilePathName, string.Empty);
+					string dirPath = filePath.Replace(FilePathName, string.Empty);
 					// The backup is copied only after the main file is fully written, so it always
 					// matches the last completed save.
-					File.Copy(filePath, str + BackUpPathName, true);
+					File.Copy(filePath, dirPath + BackUpPathName, true);
 					Debug.Log("バックアップデータをコピー");
 				}
 				else
@@ -277,19 +277,19 @@ public static class SaveMgr
 					//バックアップデータのロード
 					if(filePath.Contains(FilePathName))
 					{
-						string filepath = filePath.Replace(FilePathName, string.Empty);
+						string dirPath = filePath.Replace(FilePathName, string.Empty);
 						// The backup overwrites the main file first, then is loaded the same way;
 						// if it also fails, the else branch runs; with no backup, Load formats fresh data.
-						if(File.Exists(filepath + BackUpPathName))
-							File.Copy(filepath + BackUpPathName, filePath, true);
-						Load(filepath + BackUpPathName);
+						if(File.Exists(dirPath + BackUpPathName))
+							File.Copy(dirPath + BackUpPathName, filePath, true);
+						Load(dirPath + BackUpPathName);
 						return;
 					}
 					else
 					{
-						string fp = filePath.Replace(BackUpPathName, string.Empty);
+						string dirPath = filePath.Replace(BackUpPathName, string.Empty);
 						File.Delete(filePath);
-						File.Delete(fp + FilePathName);
+						File.Delete(dirPath + FilePathName);
 						
 						// Both files are gone, so fresh data is formatted and written.
 						saveData.Format();
@@ -372,9 +372,8 @@ public static class SaveMgr
 	public static void UniversallyUniqueIdentifie()
 	{
 		UUIDData addData = new UUIDData();
-		Guid creGuid = Guid.NewGuid();
 		// Each call makes a new GUID and overwrites any stored one.
-		addData.sUuid = creGuid.ToString();
+		addData.sUuid = Guid.NewGuid().ToString();
 		System.IO.Stream stream;
 		string path = Application.persistentDataPath + "/" + UuidDataPath;
 		try
