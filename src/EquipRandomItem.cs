@@ -18,7 +18,7 @@ public class EquipRandomItem : MonoBehaviour
 		List<InvBaseItem> items = InvDatabase.list[0].items;
 		if (items.Count == 0) return;
 
-		const int qualityCount = 12;
+		const int qualityLevels = 12;
 
 		// Randomize the item
 		int id = Random.Range(0, items.Count);
@@ -26,7 +26,7 @@ public class EquipRandomItem : MonoBehaviour
 
 		// Create a new item
 		InvGameItem item = new InvGameItem(id, bs);
-		item.quality = (InvGameItem.Quality)Random.Range(0, qualityCount);
+		item.quality = (InvGameItem.Quality)Random.Range(0, qualityLevels);
 		item.itemLevel = NGUITools.RandomRange(bs.minItemLevel, bs.maxItemLevel);
 
 		// Equip the item
