@@ -70,7 +70,7 @@ public class HomeGirlObj : MonoBehaviour
     int touchCntSp = 0;
     
     // Countを取得するためのサーチ
-    HomeTouchCircleObj touchCircleTmp = null;
+    HomeTouchCircleObj touchCircleLast = null;
     
     // ドラッグしているか
     bool isDragging = false;
@@ -157,7 +157,7 @@ public class HomeGirlObj : MonoBehaviour
         // 変数初期化
         touchCnt = 0;
         touchCntSp = 0;
-        touchCircleTmp = null;
+        touchCircleLast = null;
         // Integer Random.Range excludes the max, so thresholds are 5..9 and 11..19.
         touchCntMax = UnityEngine.Random.Range(TOUCH_CRITICAL_RANDOM_MIN, TOUCH_CRITICAL_RANDOM_MAX);
         touchCntSpMax = UnityEngine.Random.Range(TOUCH_ANGRY_RANDOM_MIN, TOUCH_ANGRY_RANDOM_MAX);
@@ -181,13 +181,13 @@ public class HomeGirlObj : MonoBehaviour
         optionId = optId;
         
         // 子供としてぶら下がっている、ガールの本体
-        GameObject goGirlRootOld = transform.GetChild(0).gameObject;
+        GameObject goGirlRoot = transform.GetChild(0).gameObject;
         
         // スプライトを破棄する。
         if(girlSprite) Destroy(girlSprite.gameObject);
         
         // ガールのスプライトをロードして登録する。
-        girlSprite = GirlSprite.Instantiate(cosId, goGirlRootOld, optId);
+        girlSprite = GirlSprite.Instantiate(cosId, goGirlRoot, optId);
         // 新しいスプライトのAnimatorを使い、タップイベントを登録する。
         animator = girlSprite.GetComponent<Animator>();
         girlSprite.SetTapEvent(OnTapOnSprite, OnReleaseOnSprite);
@@ -206,18 +206,18 @@ public class HomeGirlObj : MonoBehaviour
         string path = "TouchCircleList_Cos" + CostumeMgr.GetCostumeIdSuffix(cosId, optId);
         // The prefab name comes from the costume and option suffix; a missing resource makes the
         // cast null and the lines below throw.
-        GameObject goTouchCirclesRootOld = Instantiate(Resources.Load(path)) as GameObject;
+        GameObject goTouchCirclesRootNew = Instantiate(Resources.Load(path)) as GameObject;
         
         // CosData毎の設置
-        Transform tfTouchCirclesRootParent = goTouchCirclesRootOld.transform;
+        Transform tfTouchCirclesRootNew = goTouchCirclesRootNew.transform;
         // Placed under the girl root with an identity transform so circle positions match the
         // sprite.
-        tfTouchCirclesRootParent.parent = goGirlRootOld.transform;
-        tfTouchCirclesRootParent.localPosition = Vector3.zero;
-        tfTouchCirclesRootParent.localRotation = Quaternion.identity;
-        tfTouchCirclesRootParent.localScale = Vector3.one;
-        goTouchCirclesRootOld.layer = goGirlRootOld.layer;
-        goTouchCirclesRoot = goTouchCirclesRootOld;
+        tfTouchCirclesRootNew.parent = goGirlRoot.transform;
+        tfTouchCirclesRootNew.localPosition = Vector3.zero;
+        tfTouchCirclesRootNew.localRotation = Quaternion.identity;
+        tfTouchCirclesRootNew.localScale = Vector3.one;
+        goTouchCirclesRootNew.layer = goGirlRoot.layer;
+        goTouchCirclesRoot = goTouchCirclesRootNew;
         
         // TouchCircleの設定
         touchCircles = new HomeTouchCircleObj[goTouchCirclesRoot.transform.childCount];
@@ -242,7 +242,7 @@ public class HomeGirlObj : MonoBehaviour
         
         // Repeated taps on the same circle raise the annoyance count; a new circle restarts it at
         // 1. A tap outside every circle counts as null.
-        if (touchCircleTmp == touchObj)
+        if (touchCircleLast == touchObj)
         {
             touchCntSp++;
             touchCnt++;
@@ -253,7 +253,7 @@ public class HomeGirlObj : MonoBehaviour
             touchCnt++;
         }
         
-        touchCircleTmp = touchObj;
+        touchCircleLast = touchObj;
 
         HomeTouchCircleObj.eType anim_type = HomeTouchCircleObj.eType.Normal;
 
@@ -437,8 +437,8 @@ public class HomeGirlObj : MonoBehaviour
         {
             if (touchObj && !string.IsNullOrEmpty(touchObj.animStateName))
             {
-                // touchCircleTmp equals touchObj here, since it was assigned above.
-                animator.CrossFade(touchCircleTmp.animStateName, 0.01f);
+                // touchCircleLast equals touchObj here, since it was assigned above.
+                animator.CrossFade(touchCircleLast.animStateName, 0.01f);
             }
             else
             {
