@@ -102,9 +102,8 @@ public class ValkyrieObj : MonoBehaviour
 			girlSprite.DestroyWithMask();
 		}
 
-		GameObject girl = girlSpriteParent;
 		// Unacquired costumes are drawn with the mask.
-		girlSprite = GirlSprite.InstantiateWithMask(cosId, optId, girl, !SingletonMonoBehaviour<CostumeMgr>.Instance.costumeDatas[cosId].isAcquired);
+		girlSprite = GirlSprite.InstantiateWithMask(cosId, optId, girlSpriteParent, !SingletonMonoBehaviour<CostumeMgr>.Instance.costumeDatas[cosId].isAcquired);
 	}
 
 	// マスク付きで衣装を表示し、開けた穴を配置し直す
@@ -115,8 +114,7 @@ public class ValkyrieObj : MonoBehaviour
             UnityEngine.Object.DestroyImmediate(girlSprite.gameObject);
 		}
 
-		GameObject girl = girlSpriteParent;
-		girlSprite = GirlSprite.InstantiateWithMask(cosId, 0, girl, true);
+		girlSprite = GirlSprite.InstantiateWithMask(cosId, 0, girlSpriteParent, true);
         girlSprite.SetTapEvent( this.OnClick, null );
 
 		CostumeMgr.CostumeData costumeData = SingletonMonoBehaviour<CostumeMgr>.Instance.costumeDatas[cosId];
@@ -222,14 +220,14 @@ public class ValkyrieObj : MonoBehaviour
 		{
 			// Moves the cursor to the tap point just to read its local position, then restores it.
 			// The tween then runs from the old spot to the tapped one.
-			Vector3 vec = cursorObj.transform.localPosition;
+			Vector3 localPosOrg = cursorObj.transform.localPosition;
 			Vector3 pos = UICamera.lastWorldPosition;
 			pos.z = cursorObj.transform.position.z;
 			cursorObj.transform.position = new Vector3(pos.x, pos.y, cursorObj.transform.position.z);
-			Vector3 wPos = cursorObj.transform.localPosition;
-			cursorObj.transform.localPosition = vec;
+			Vector3 localPosTap = cursorObj.transform.localPosition;
+			cursorObj.transform.localPosition = localPosOrg;
 			TweenPosition tw
-				= TweenPosition.Begin(cursorObj.gameObject, 0.2f, wPos);
+				= TweenPosition.Begin(cursorObj.gameObject, 0.2f, localPosTap);
 			tw.method = UITweener.Method.EaseInOut;
 		}
 	}
@@ -328,7 +326,7 @@ public class ValkyrieObj : MonoBehaviour
 			anim.enabled = true;
 			anim.Play("HoleOpen");
 			CommonAnimationEvent commonEvent = anim.GetComponent<CommonAnimationEvent>();
-			SoundDriver.PlaySe(5, true);
+			SoundDriver.PlaySe((int)IdxResCS.IdxRes_SoundCosGet.eID.seOpen, true);
 			//hitObjectの接触確認
 			CostumeGetWeekpointObj hitObject = null;
 			
@@ -353,7 +351,7 @@ public class ValkyrieObj : MonoBehaviour
 					// Saves right after the hole is recorded, so a hit survives a quit before the
 					// animation ends.
 					SaveMgr.Save();
-					SoundDriver.PlayVoice(13);
+					SoundDriver.PlayVoice((int)IdxResCS.IdxRes_SoundCosGet.eID.voOpenFind01);
 					particleHoleOpen[0].transform.position = new Vector3(sprHoleCursor.transform.position.x, sprHoleCursor.transform.position.y, particleHoleOpen[0].transform.position.z);
 					particleHoleOpen[0].Play();
 				}
@@ -368,7 +366,7 @@ public class ValkyrieObj : MonoBehaviour
 						Debug.Log("穴あけ惜しい！");
 						cursorObj.isInNearPoint = true;
 						hitObject.HitNear();
-						SoundDriver.PlayVoice(12);
+						SoundDriver.PlayVoice((int)IdxResCS.IdxRes_SoundCosGet.eID.voOpenInNear);
 					}
 					else
 					{
@@ -378,12 +376,11 @@ public class ValkyrieObj : MonoBehaviour
                             // Range(0, 2) returns 0 or 1, so either voice 15 or 16 plays. iOS
                             // always plays 15.
                             int rnd = UnityEngine.Random.Range( 0, 2 );
-                            int voice_id = ( rnd > 0 ) ? 15 : 16;
+                            int voice_id = ( rnd > 0 ) ? (int)IdxResCS.IdxRes_SoundCosGet.eID.voOpenNothing00 : (int)IdxResCS.IdxRes_SoundCosGet.eID.voOpenNothing01;
                             SoundDriver.PlayVoice( voice_id );
                         }
                         else {
-                            int voice_id = 15;
-                            SoundDriver.PlayVoice( voice_id );
+                            SoundDriver.PlayVoice( (int)IdxResCS.IdxRes_SoundCosGet.eID.voOpenNothing00 );
                         }
 					}
 				}
