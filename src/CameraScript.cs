@@ -53,9 +53,9 @@ public class CameraScript : MonoBehaviour {
         camTagPos = targetPos;
         Quaternion rotation = Quaternion.Euler(yAngle, xAngle, 0);
         Vector3 position = new Vector3(0, 0, -distance);
-		Vector3 targetAngle = rotation * position + targetPos;
+		Vector3 cameraPos = rotation * position + targetPos;
         transform.rotation = rotation;
-        transform.position = targetAngle;
+        transform.position = cameraPos;
         isCameraMov = true;
     }
 
@@ -138,21 +138,21 @@ public class CameraScript : MonoBehaviour {
 			        {
 				        // タッチ中
 				        Vector2 v = t0.position - t1.position;
-				        float	a;
+				        float	angle;
 				        float   lastDistance;
 				        //
 				        //	カメラズーム関係
 				        //
 				        // 入力時のベクトルと入力中のベクトルの角度差を取る角度差が小さければピンチズーム
-				        a = Vector2.Angle( StartVec , v );
+				        angle = Vector2.Angle( StartVec , v );
 				        // A near-parallel finger vector counts as a pinch; spreading the fingers
-				        // (b>1) divides distance, moving the camera closer.
-				        if( a < 8.0f )
+				        // (zoomRatio>1) divides distance, moving the camera closer.
+				        if( angle < 8.0f )
 				        {
 					        // 前回距離との差を見る
 					        lastDistance = Vector2.Distance( t0.position , t1.position );
-					        float b = lastDistance / initDist;
-					        distance /= b;
+					        float zoomRatio = lastDistance / initDist;
+					        distance /= zoomRatio;
 					        distance = Mathf.Clamp(distance, Mindistance, Maxdistance);
 					        // The baseline is updated every frame, so zoom accumulates as a ratio
 					        // of successive spreads.
@@ -164,11 +164,11 @@ public class CameraScript : MonoBehaviour {
 				        //	カメラ回転関係
 				        //
 				        // 今のベクトルが、左右どちらにいくかの角度で35度以上あれば変更する
-				        a = Vector2.Angle( RotStartVec , v );
+				        angle = Vector2.Angle( RotStartVec , v );
 				        // The twist must pass 35 degrees from the last step before the next fixed
 				        // RotAngle step, with the sign of the 2D cross product choosing the
 				        // direction.
-				        if( a >= 35.0f )
+				        if( angle >= 35.0f )
 				        {
 					        float naiseki;	// 内積の計算結果
 					        float gaiseki;	// 入力のベクトル向きを知るための外積の計算結果
@@ -214,9 +214,9 @@ public class CameraScript : MonoBehaviour {
 
             Quaternion rotation = Quaternion.Euler(yAngle, xAngle, 0);
             Vector3 position = new Vector3(0, 0, -distance);
-            Vector3 targetAngle = rotation * position + camTagPos;
+            Vector3 cameraPos = rotation * position + camTagPos;
             transform.rotation = rotation;
-            transform.position = targetAngle;
+            transform.position = cameraPos;
 
             // アングル修正
             if (xAngleGoal == xAngle)
@@ -242,7 +242,7 @@ public class CameraScript : MonoBehaviour {
                 // カメラ制御新しい座標に移動
                 Quaternion rotation = Quaternion.Euler(yAngle, xAngle, 0);
                 Vector3 position = new Vector3(0, 0, -distance);
-                Vector3 targetAngle = rotation * position + targetPos;
+                Vector3 cameraPos = rotation * position + targetPos;
                 transform.rotation = rotation;
                 if (isSmooth)
                 {
@@ -254,7 +254,7 @@ public class CameraScript : MonoBehaviour {
                 }
                 else
                 {
-                    transform.position = targetAngle;
+                    transform.position = cameraPos;
                     camTagPos = targetPos;
                 }
 
