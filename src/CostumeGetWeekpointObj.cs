@@ -35,7 +35,6 @@ public class CostumeGetWeekpointObj : MonoBehaviour
 			return false;
 		}
 
-		bool isHit = false;
 		r *= transform.lossyScale.x;
 		distance = Vector2.Distance(circlePos, transform.position);
 		
@@ -43,9 +42,7 @@ public class CostumeGetWeekpointObj : MonoBehaviour
 			return true;
 		}
 		
-		isHit = distance < r;
-		
-		return isHit;
+		return distance < r;
 	}
 	
 

@@ -91,11 +91,11 @@ public class CostumeScrollObj : MonoBehaviour
 			}
 			else{
 				sprName.spriteName = "CosName_TextQue";
-				string tempName = CostumeMgr.Instance.idxResCostumes[costumeId].costumeName;
+				string costumeName = CostumeMgr.Instance.idxResCostumes[costumeId].costumeName;
 				sprName.gameObject.SetActive(true);
 				// One "?" sprite is placed per character of the name, each shifted right by one
 				// sprite width; e.g. a 4-character name shows 4 marks.
-				for(int i = 1; i < tempName.Length; i++){
+				for(int i = 1; i < costumeName.Length; i++){
 					Transform trans = sprName.transform;
 					GameObject clone = NGUITools.AddChild(trans.parent.gameObject, sprName.gameObject);
 					clone.transform.localPosition = new Vector3(trans.localPosition.x + i * clone.GetComponent<UISprite>().width, trans.localPosition.y, trans.localPosition.z);
