@@ -165,11 +165,11 @@ public class OtherMainView : MonoBehaviour
 	
 	public void PlaySe_ButtonOk()
 	{
-		SoundDriver.PlaySe( 0, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk, true );
 	}
 	
 	public void PlaySe_ButtonCancel()
 	{
-		SoundDriver.PlaySe( 1, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonCancel, true );
 	}
 }

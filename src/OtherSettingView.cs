@@ -85,7 +85,7 @@ public class OtherSettingView : MonoBehaviour
 		SoundDriver.SetVoiceVolume( uiBarVoice.value );
 		
 		if( !UICamera.isDragging ){
-			SoundDriver.PlayVoice( 32 );
+			SoundDriver.PlayVoice( (int)IdxResCS.IdxRes_SoundMenu.eID.voSettingVoice );
 		}
 	}
 
@@ -94,7 +94,7 @@ public class OtherSettingView : MonoBehaviour
 		SingletonMonoBehaviour<SoundMgr>.Instance.SetVolume( SoundMgr.eSoundType.Se, uiBarSe.value );
 		SoundDriver.SetSeVolume( uiBarSe.value );
 		
-		SoundDriver.PlaySe( 0, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonOk, true );
 	}
 
 	public void OnValueChangeSliderBgm()
@@ -105,7 +105,7 @@ public class OtherSettingView : MonoBehaviour
 
 	public void OnClickStaminaNoticeOn()
 	{
-		SoundDriver.PlaySe( 2, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonSelect, true );
 		SingletonMonoBehaviour<StaminaMgr>.Instance.isEnableStaminaNotice	= true;
 		buttonStaminaOn.isEnabled		= false;
 		buttonStaminaOff.isEnabled		= true;
@@ -113,7 +113,7 @@ public class OtherSettingView : MonoBehaviour
 
 	public void OnClickStaminaNoticeOff()
 	{
-		SoundDriver.PlaySe( 2, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonSelect, true );
 		SingletonMonoBehaviour<StaminaMgr>.Instance.isEnableStaminaNotice	= false;
 		buttonStaminaOn.isEnabled		= true;
 		buttonStaminaOff.isEnabled		= false;
@@ -121,7 +121,7 @@ public class OtherSettingView : MonoBehaviour
 	
 	public void OnClickKoukandoNoticeOn()
 	{
-		SoundDriver.PlaySe( 2, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonSelect, true );
 		SingletonMonoBehaviour<StaminaMgr>.Instance.isEnableKoukandoNotice	= true;
 		buttonKoukandoOn.isEnabled		= false;
 		buttonKoukandoOff.isEnabled		= true;
@@ -129,7 +129,7 @@ public class OtherSettingView : MonoBehaviour
 
 	public void OnClickKoukandoNoticeOff()
 	{
-		SoundDriver.PlaySe( 2, true );
+		SoundDriver.PlaySe( (int)IdxResCS.IdxRes_SoundMenu.eID.ButtonSelect, true );
 		SingletonMonoBehaviour<StaminaMgr>.Instance.isEnableKoukandoNotice	= false;
 		buttonKoukandoOn.isEnabled		= true;
 		buttonKoukandoOff.isEnabled		= false;
