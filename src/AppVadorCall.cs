@@ -15,7 +15,6 @@ public class AppVadorCall : MonoBehaviour {
 	/// Fallback when the video ad has no stock: shows banner slot 0 instead.
 	/// </summary>
 	public void onAppVadorAdNoStock(){
-		AdfurikunUtility utility = AdfurikunUtility.instance;
-		utility.showBannerAd (0);
+		AdfurikunUtility.instance.showBannerAd (0);
 	}
 }

@@ -33,10 +33,8 @@ public class HomeInterstitialAd : MonoBehaviour
     /// </summary>
     public void InterstitialUpdate()
     {
-        var ad = GameMgr.appCCloud.Ad;
-        
         // The idle timer is frozen while an ad is in front.
-        if (ad.IsForegroundAd())
+        if (GameMgr.appCCloud.Ad.IsForegroundAd())
             return;
 
         // 再開時

@@ -25,9 +25,7 @@ public class SendFacebook : MonoBehaviour
 
 	public bool loggedIn {
 		get {
-			bool ret = false;
-			ret = FacebookCombo.isSessionValid ();
-			return ret;
+			return FacebookCombo.isSessionValid ();
 		}
 	}
 
@@ -91,9 +89,7 @@ public class SendFacebook : MonoBehaviour
 	/// </summary>
 	public void Login(){
 		isFacebookLogin = 0;
-		bool isSessionValid = FacebookAndroid.isSessionValid();
-
-		if (!isSessionValid) {
+		if (!FacebookAndroid.isSessionValid()) {
 			Debug.Log("Facebook >> Login " + FacebookAndroid.getAccessToken());
 			string[] permissionsStringArray = { "email" };
 			FacebookCombo.loginWithReadPermissions(permissionsStringArray);
