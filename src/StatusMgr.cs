@@ -254,12 +254,12 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
     /// 減る場合はそれまでのドキ回数がマイナスになってしまう場合は
     /// 0に設定されます(マイナス首避け)
     /// </summary>
-    /// <param name="p">The pink.</param>
-    internal void AddDp(int p)
+    /// <param name="dp">The pink.</param>
+    internal void AddDp(int dp)
     {
         
         // The result is clamped to 0..DP_NUM_MAX, so callers may pass negative amounts to spend.
-        dpNum += p;
+        dpNum += dp;
         if (dpNum > DP_NUM_MAX)
         {
             dpNum = DP_NUM_MAX;
