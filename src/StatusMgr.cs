@@ -254,7 +254,7 @@ public class StatusMgr : SingletonMonoBehaviour<StatusMgr>
     /// 減る場合はそれまでのドキ回数がマイナスになってしまう場合は
     /// 0に設定されます(マイナス首避け)
     /// </summary>
-    /// <param name="dp">The pink.</param>
+    /// <param name="dp">The DP to add; negative to spend.</param>
     internal void AddDp(int dp)
     {
         
