@@ -297,7 +297,7 @@ public class CostumeMgr : SingletonMonoBehaviour<CostumeMgr>
 		}
 	}
 	
-	public void SetCsotumeIdAct( int cosId, int optId=0 )
+	public void SetCostumeIdAct( int cosId, int optId=0 )
 	{
 		costumeIdAct = cosId;
 		optionIdAct = optId;

@@ -144,7 +144,7 @@ public class CostumeScrollList : MonoBehaviour
 		// Uses the fields rather than the arguments, so Select must assign costumeId and optionId
 		// before calling this.
 		valkyrieObj.ChangeCostumeFromList (costumeId, optionId);
-		CostumeMgr.Instance.SetCsotumeIdAct (costumeId, optionId);
+		CostumeMgr.Instance.SetCostumeIdAct (costumeId, optionId);
 
 		// Only acquired costumes are worn immediately; others are just previewed.
 		if (CostumeMgr.Instance.costumeDatas [costumeId].isAcquired) {
@@ -226,7 +226,7 @@ public class CostumeScrollList : MonoBehaviour
 			SaveMgr.Save();
 			
 			// ロードシーンのビルド番号を渡すのはNGなのでstaticで渡す。
-			CostumeMgr.Instance.SetCsotumeIdAct (costumeId, 0);
+			CostumeMgr.Instance.SetCostumeIdAct (costumeId, 0);
 			
 			// Input stays disabled until the next scene loads, which blocks a second confirm
 			// during the fade.
@@ -242,7 +242,7 @@ public class CostumeScrollList : MonoBehaviour
 	
 	public void OnClickDetailButton()
 	{
-		CostumeMgr.Instance.SetCsotumeIdAct (costumeId, optionId);
+		CostumeMgr.Instance.SetCostumeIdAct (costumeId, optionId);
 		// Makes the list reopen on this costume when the player returns from the detail scene.
 		ValkyrieObj.isOverrideCostumeIdAct = true;
 		Application.LoadLevel("PreviewDetail");

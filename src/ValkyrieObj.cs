@@ -118,7 +118,7 @@ public class ValkyrieObj : MonoBehaviour
         girlSprite.SetTapEvent( this.OnClick, null );
 
 		CostumeMgr.CostumeData costumeData = SingletonMonoBehaviour<CostumeMgr>.Instance.costumeDatas[cosId];
-		SingletonMonoBehaviour<CostumeMgr>.Instance.SetCsotumeIdAct(cosId);
+		SingletonMonoBehaviour<CostumeMgr>.Instance.SetCostumeIdAct(cosId);
 
 		if(!costumeData.isAcquired)
         {

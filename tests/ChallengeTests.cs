@@ -28,7 +28,7 @@ public class ChallengeTests : GameTest
 	/// <summary>The objects the challenge scene holds, as its scene file would; the boot objects came first.</summary>
 	void Challenge(int costumeId)
 	{
-		Mgr<CostumeMgr>().SetCsotumeIdAct(costumeId);
+		Mgr<CostumeMgr>().SetCostumeIdAct(costumeId);
 		EngineHost.BeginScene();
 		foreach (Type t in new[] { typeof(SoundDriver), typeof(BgmPlayer), typeof(InputMgr), typeof(SendTwitter) }) new GameObject(t.Name, t);
 		GameObject fx = new GameObject("SSEffectMgr", typeof(SSEffectMgr));

@@ -271,7 +271,7 @@ public class HomeTests : GameTest
 	public void AWonCostumeBringsAFeverThenItsStory()
 	{
 		Played(TutorialMgr.eFlags.CostumeAfterGet);
-		Mgr<CostumeMgr>().SetCsotumeIdAct(1);
+		Mgr<CostumeMgr>().SetCostumeIdAct(1);
 		for (int i = 0; i < Mgr<CostumeMgr>().correctNumMax; i++) Mgr<CostumeMgr>().OpenPeepHole(i, Vector3.zero);
 		Home();
 		Assert.True(Mgr<StaminaMgr>().isFeverMode);

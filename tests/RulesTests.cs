@@ -133,7 +133,7 @@ public class RulesTests : GameTest
 	public void ChallengesCostTheirPriceAndAFirstClearThenOneHardClearADay()
 	{
 		IdxRes_Costume row = Costume.idxResCostumes[2];
-		Costume.SetCsotumeIdAct(2);
+		Costume.SetCostumeIdAct(2);
 		Assert.Equal(row.price, Costume.priceChallenge);
 		Assert.Equal(row.correctNum, Costume.correctNumMax);
 		Assert.Equal(row.correctNum, row.correctNumOfDifficulty.Sum());
