@@ -591,7 +591,7 @@ public class HomeGirlObj : MonoBehaviour
             // ドキドキハートのタッチ数の増加
             if (idx >= 0)
             {
-                StaminaMgr.Instance.setTapCount();
+                StaminaMgr.Instance.AddTapCount();
                 // A return of -1 means no heart was hit and nothing is collected.
                 dpRet = StaminaMgr.Instance.CollectHeart(idx);
                 SoundDriver.PlaySe((int)SoundDriver.SE_TYPE.VOICE_BV_DPPLUS);

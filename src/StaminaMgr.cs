@@ -647,7 +647,7 @@ public class StaminaMgr : SingletonMonoBehaviour<StaminaMgr>
     /// <summary>
     /// 何回、タップしたか？
     /// </summary>
-    public void setTapCount()
+    public void AddTapCount()
     {
         // Stops at int.MaxValue so the count never wraps negative.
         if (totalTapCount < int.MaxValue)

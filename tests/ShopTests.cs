@@ -134,7 +134,7 @@ public class ShopTests : GameTest
 		KiiDataMgr.kiiData.ad_wall = true;
 		ShopMainView shop = Shop();
 		Assert.True(osusume.activeSelf);
-		for (int i = 0; i < 3; i++) Mgr<StaminaMgr>().setTapCount();
+		for (int i = 0; i < 3; i++) Mgr<StaminaMgr>().AddTapCount();
 		shop.OnClickFreeLuck();
 		shop.OnClickOsusume();
 		Assert.Equal(new[] { "LeaderBoard 1086 3", "GamersView", "AdView" }, AppCCloud.shown);
