@@ -151,7 +151,7 @@ public class CostumeGetMain : MonoBehaviour
       if (!popupWindow) {
         // スタート演出
         SingletonMonoBehaviour<SSEffectMgr>.Instance.Stop(SSEffectMgr.eEffectId.TapStart);
-        SoundDriver.PlayVoice(SoundData.VoiceLabel.Hintkouka);
+        SoundDriver.PlayVoice(SoundData.VoiceLabel.Start);
         // Passing true makes the snapshot list play the Dokihatsu effect when it closes;
         // OnFinishedHintDisp then starts the timer and cursor.
         snapShotList.StartDisp(OnFinishedHintDisp, true);
@@ -272,7 +272,7 @@ public class CostumeGetMain : MonoBehaviour
     proc = eProc.ZoomInEnd;
   }
   void OnFinishedHintDisp() {
-    SoundDriver.PlayVoice(SoundData.VoiceLabel.UranoidntDisp);
+    SoundDriver.PlayVoice(SoundData.VoiceLabel.TutorialEnd);
     // タイマー
     timerObj.enabled = true;
     // ゲージ
@@ -553,12 +553,12 @@ public class CostumeGetMain : MonoBehaviour
     if (isYes) {
       //ポップアップ終わったら、コンテニュー２表示
       popupWindow.onFinishedClose = OnFisnishedSelectContinue;
-      SoundDriver.PlayVoice(SoundData.VoiceLabel.Hinttavida);
+      SoundDriver.PlayVoice(SoundData.VoiceLabel.Continue);
     }
     else {
       //ポップアップ終わったら、終了
       popupWindow.onFinishedClose = BackToCostumeSelect;
-      SoundDriver.PlayVoice(SoundData.VoiceLabel.Hintiiie);
+      SoundDriver.PlayVoice(SoundData.VoiceLabel.Retire);
     }
     // ポップアップ 閉じる
     popupWindow.Close();

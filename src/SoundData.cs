@@ -7,11 +7,11 @@ public class SoundData
 {
 	public static class VoiceLabel
 	{
-		public const int Hintkouka		= (int)IdxRes_SoundCosGet.eID.voStart;
-		public const int UranoidntDisp	= (int)IdxRes_SoundCosGet.eID.voTutorialEnd;
+		public const int Start		= (int)IdxRes_SoundCosGet.eID.voStart;
+		public const int TutorialEnd	= (int)IdxRes_SoundCosGet.eID.voTutorialEnd;
 		public const int Cossytoku		= (int)IdxRes_SoundCosGet.eID.voClear;
-		public const int Hinttavida		= (int)IdxRes_SoundCosGet.eID.voContinue;
-		public const int Hintiiie		= (int)IdxRes_SoundCosGet.eID.voRetire;
+		public const int Continue		= (int)IdxRes_SoundCosGet.eID.voContinue;
+		public const int Retire		= (int)IdxRes_SoundCosGet.eID.voRetire;
 	}
 
 	public static class SeLabel
