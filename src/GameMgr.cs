@@ -121,7 +121,7 @@ public class GameMgr : SingletonMonoBehaviour<GameMgr>
 
 		if (lastDate.Length == 0 || nextFetchDate < date) {
 			Debug.Log("Kii再取得 " + nextFetchDate + "   time = " + date);
-			PlayerPrefs.SetString ("LastDate", date.ToString("yyyy/MM/dd HH:mm:ss"));
+			PlayerPrefs.SetString ("LastDate", date.ToString(timeFormat));
 			
 			KiiCloudCall.instance.getKiiGameData ();
 		}
