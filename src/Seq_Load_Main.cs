@@ -107,8 +107,7 @@ public class Seq_Load_Main : MonoBehaviour
         }
 
         // プレビューLoadをLoadingの子に移動
-        Transform t = null;
-        t = Find.FindChild(null, "Preview_Load");
+        Transform t = Find.FindChild(null, "Preview_Load");
         if (t != null)
         {
             t.parent = this.loading;

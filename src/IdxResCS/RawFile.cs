@@ -58,13 +58,9 @@ namespace IdxResCS
         //
         public File(string xmlFileName)
         {
-            byte[] bin = null;
-
             TextAsset file = Resources.Load(xmlFileName) as TextAsset;
             // A missing resource makes file null and throws here; there is no fallback.
-            bin = file.bytes;
-
-            CreateFromXmlBinary(bin);
+            CreateFromXmlBinary(file.bytes);
         }
 
 
